@@ -1451,7 +1451,7 @@ public class CardManager : MonoBehaviour
 		}
 	}
 
-	IEnumerator GetUniqueRoundId()
+	public IEnumerator GetUniqueRoundId()
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("c_key", "YOUR_CONSUMER_KEY");
