@@ -55,6 +55,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => Engine.Subtree(this).Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).FirstOrDefault();
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -99,7 +100,19 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition;
+        internal UI.ScrollRect scrolledBy;
+        Vector2 position;
+        /// <summary>Moving the content of a ScrollRect raises the ScrollRect's onValueChanged, as Unity does.</summary>
+        public Vector2 anchoredPosition
+        {
+            get => position;
+            set
+            {
+                bool moved = value.x != position.x || value.y != position.y;
+                position = value;
+                if (moved && scrolledBy) scrolledBy.onValueChanged.Invoke(value);
+            }
+        }
         public Vector2 sizeDelta = new Vector2(100f, 100f);
         public Vector2 offsetMin, offsetMax;
     }
@@ -194,7 +207,8 @@ namespace UnityEngine
         {
             var task = new Task(action);
             task.RunSynchronously(scheduler);
-            if (task.Exception != null) Debug.LogException(task.Exception.InnerException);
+            var e = task.Exception?.InnerException;
+            if (e != null) Debug.LogException(e is TargetInvocationException t ? t.InnerException : e);
         }
 
         public static void LoadScene(string sceneName) => OnLoop(() => SwitchScene(sceneName));
@@ -236,10 +250,10 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
-                foreach (var mb in behaviours.Where(Live)) Message(mb, "FixedUpdate");
+                foreach (var mb in behaviours.Where(b => b.started && Live(b))) Message(mb, "FixedUpdate");
                 Time.deltaTime = frameTime;
             }
-            foreach (var mb in behaviours.Where(Live)) Message(mb, "Update");
+            foreach (var mb in behaviours.Where(b => b.started && Live(b))) Message(mb, "Update");
             foreach (var c in routines.ToList())
             {
                 if (c.done || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }

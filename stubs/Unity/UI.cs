@@ -73,7 +73,8 @@ namespace UnityEngine.UI
     {
         public bool inertia = true;
         public Vector2 velocity;
-        public RectTransform content;
+        RectTransform contentRect;
+        public RectTransform content { get => contentRect; set { contentRect = value; value.scrolledBy = this; } }
         public UnityEvent<Vector2> onValueChanged = new UnityEvent<Vector2>();
     }
 }
