@@ -52,12 +52,12 @@ public class Setting_Login_Panel : Singleton<Setting_Login_Panel> {
         if (gameRequestOnOff.texture == on_offTexture[0])
         {
             gameRequestOnOff.texture = on_offTexture[1];
-            PlayerPrefs.SetInt("GameRequest", 1);
+            PlayerPrefs.SetInt("GameRequest", 0);
         }
         else
         {
             gameRequestOnOff.texture = on_offTexture[0];
-            PlayerPrefs.SetInt("GameRequest", 0);
+            PlayerPrefs.SetInt("GameRequest", 1);
         }
     }
     public void PlayerTurnClick()
@@ -66,12 +66,12 @@ public class Setting_Login_Panel : Singleton<Setting_Login_Panel> {
         if (playerTurnOnOff.texture == on_offTexture[0])
         {
             playerTurnOnOff.texture = on_offTexture[1];
-            PlayerPrefs.SetInt("PlayerTurn", 1);
+            PlayerPrefs.SetInt("PlayerTurn", 0);
         }
         else
         {
             playerTurnOnOff.texture = on_offTexture[0];
-            PlayerPrefs.SetInt("PlayerTurn", 0);
+            PlayerPrefs.SetInt("PlayerTurn", 1);
         }
     }
     /// <summary>
@@ -82,12 +82,12 @@ public class Setting_Login_Panel : Singleton<Setting_Login_Panel> {
         if (chatOnOff.texture == on_offTexture[0])
         {
             chatOnOff.texture = on_offTexture[1];
-            PlayerPrefs.SetInt("Chat", 1);
+            PlayerPrefs.SetInt("Chat", 0);
         }
         else
         {
             chatOnOff.texture = on_offTexture[0];
-            PlayerPrefs.SetInt("Chat", 0);
+            PlayerPrefs.SetInt("Chat", 1);
         }
     }
     public void SoundClick()

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using WebServer;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A player at the start: the web service stand-in, the game booted on a fresh data folder, typed lines.</summary>
+public sealed class Play : IDisposable
+{
+    public readonly GameServer Server;
+    public readonly List<string> ServerOutput = new List<string>();
+    public string Screen = string.Empty;
+    public readonly string Folder = Path.Combine(Path.GetTempPath(), "cardgame-test-" + Guid.NewGuid().ToString("N"));
+    static readonly Random random = new Random();
+
+    public Play(int startingBalance = 10000)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Server = new GameServer(port, startingBalance, 10) { Output = line => { lock (ServerOutput) ServerOutput.Add(line); } };
+        Server.Start();
+        StandIn.Settings.Server = "http://127.0.0.1:" + port;
+        StandIn.Settings.DataFolder = Folder;
+        StandIn.Settings.Offline = false;
+        StandIn.Settings.GalleryPick = null;
+        StandIn.Settings.GoogleAccount = null;
+        Host.Boot();
+        Do("wait 0.5");
+    }
+
+    /// <summary>The game started again on the same data folder and server, as a player reopening it.</summary>
+    public void Restart()
+    {
+        Host.Boot();
+        Do("wait 0.5");
+    }
+
+    public string Do(string line)
+    {
+        Screen = Host.Execute(line);
+        Assert.DoesNotContain("log: Exception", Screen);
+        return Screen;
+    }
+
+    public string Do(params string[] lines)
+    {
+        foreach (var line in lines) Do(line);
+        return Screen;
+    }
+
+    public string LastOtp(string phone)
+    {
+        lock (ServerOutput) return ServerOutput.Select(l => Regex.Match(l, @"\[SMS to " + phone + @"\] Your OTP is (\d+)")).Last(m => m.Success).Groups[1].Value;
+    }
+
+    public static string NewPhone() => "9" + random.Next(100000000, 999999999);
+
+    /// <summary>Registers a guest from the login screen and waits until the lobby shows the balance.</summary>
+    public string RegisterGuest(string name, string phone)
+    {
+        Do("Login_Panel.Guest_Login", "Guest_Login_Panel.RegisterClick", "type Guest_Login_Panel.guestInputName " + name,
+            "type Guest_Login_Panel.guestInputNumber " + phone, "Guest_Login_Panel.SubmitClick");
+        return Do("type Guest_Login_Panel.paytmInputNumber " + LastOtp(phone), "Guest_Login_Panel.Register_VerifyOTPClick", "wait 1");
+    }
+
+    /// <summary>From the lobby, opens the tables and joins the first, waiting until the Table scene is up.</summary>
+    public string JoinFirstTable() => Do("Table_Selection_Panel.PlayTableClick", "wait 1", "Select_Table_Panel.JoinTableClick", "wait 2");
+
+    /// <summary>A line of the screen: the first that starts with the panel's or seat's name.</summary>
+    public string Line(string name) => Screen.Split('\n').FirstOrDefault(l => l.TrimStart().StartsWith(name + ":")) ?? string.Empty;
+
+    public void Dispose()
+    {
+        Server.Dispose();
+        try { Directory.Delete(Folder, true); } catch (IOException) { }
+    }
+}
