@@ -143,12 +143,13 @@ public static class Host
         if (!OnScreen(target.gameObject)) return reference + " is not on screen";
         var scrolling = target.GetType().GetMethod("Scrolling");
         var content = (RectTransform)target.transform;
-        Engine.OnLoop(() =>
+        Engine.OnLoop(() => scrolling.Invoke(target, new object[] { true }));
+        for (int step = 0; step < 10; step++)
         {
-            scrolling.Invoke(target, new object[] { true });
-            content.anchoredPosition = new Vector2(content.anchoredPosition.x - tiles * swipeSpacing[target.GetType().Name], content.anchoredPosition.y);
-            scrolling.Invoke(target, new object[] { false });
-        });
+            Engine.OnLoop(() => content.anchoredPosition = new Vector2(content.anchoredPosition.x - tiles * swipeSpacing[target.GetType().Name] / 10, content.anchoredPosition.y));
+            Engine.Step();
+        }
+        Engine.OnLoop(() => scrolling.Invoke(target, new object[] { false }));
         Engine.Run(1f);
         return null;
     }

@@ -56,6 +56,9 @@ public sealed class Play : IDisposable
         return Screen;
     }
 
+    /// <summary>Asserts that the screen shows the text, printing the whole screen when it doesn't.</summary>
+    public void Shows(string text) => Assert.True(Screen.Contains(text), "missing \"" + text + "\" on\n" + Screen);
+
     public string LastOtp(string phone)
     {
         lock (ServerOutput) return ServerOutput.Select(l => Regex.Match(l, @"\[SMS to " + phone + @"\] Your OTP is (\d+)")).Last(m => m.Success).Groups[1].Value;

@@ -1,6 +1,6 @@
 // Stand-in for the game's PHP web service under /wservice/v0.1/: a small HTTP server on loopback that
 // keeps its accounts in memory and computes every answer from what it is sent. The SMS gateway is not
-// rebuilt: an OTP is printed on this server's output. add_money.php stands for the payment gateway,
+// rebuilt: an OTP is printed on this server's output. A number counts as registered once verified. add_money.php stands for the payment gateway,
 // which is billing: it answers that nothing was paid, unless a test's own call marked the payment paid.
 // c_key and c_secret are not checked.
 using System;
@@ -113,8 +113,10 @@ namespace WebServer
             {
                 case "register.php":
                     if (field("phone_number") == string.Empty) return Reply(false, "Please enter your number !");
-                    if (ByPhone(field("phone_number")) != null) return Reply(false, "This number is already registered !");
-                    account = Create(field("user_name"), StartingBalance);
+                    account = ByPhone(field("phone_number"));
+                    if (account != null && account.Verified) return Reply(false, "This number is already registered !");
+                    account ??= Create(field("user_name"), StartingBalance);
+                    account.Name = field("user_name");
                     account.Phone = field("phone_number");
                     account.FbId = field("fb_id");
                     SendOtp(account);
