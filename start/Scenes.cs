@@ -177,6 +177,7 @@ public static class Scenes
             user.animationClipNameIfWinforTableCoin = "User_" + (seat + 1);
             user.animationClipNameforThrowCard = "Card_" + (seat + 1);
             user.username_Price = Add<Animation>("username_Price", new GameObject("namePrice", user.transform).transform);
+            user.username_Price.gameObject.AddComponent<RawImage>();
             if (seat != 4) user.seenCardsObj = Engine.Prefab(new GameObject("none"));
             Fill(user, ("profilePic", "profileObj"), ("userNameTxt", "profileObj"), ("moneyText", "profileObj"), ("userStatusText", "profileObj"),
                 ("bootAmountText", "profileObj"), ("packed_TimeOUT_StatusText", "profileObj"), ("timerFillAmount", "profileObj"), ("borderCicle", "profileObj"), ("crownWinner", "profileObj"));

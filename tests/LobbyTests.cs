@@ -155,3 +155,113 @@ public class LobbyJobTests
         Assert.DoesNotContain("Add_Money_Panel", play.Screen);
     }
 }
+
+public class LobbyPanelTests
+{
+    [Fact]
+    public void SettingsRowsTutorialAndLogOutBackToLogin()
+    {
+        using var play = new Play();
+        play.RegisterGuest("Om", Play.NewPhone());
+        play.Do("Table_Selection_Panel.SettingClick", "Setting_Login_Panel.SoundClick");
+        play.Shows("gameRequestOnOff [switch on] | playerTurnOnOff [switch on]");
+        play.Do("Setting_Login_Panel.SoundClick");
+        Assert.DoesNotContain("gameRequestOnOff", play.Screen);
+        play.Do("Setting_Login_Panel.GameTutorialClick");
+        play.Shows("GameInfo_Panel:");
+        play.Do("GameInfo_Panel.CloseClick", "Setting_Login_Panel.LogOutClick", "wait 1");
+        play.Shows("Login_Panel:");
+        Assert.DoesNotContain("Table_Selection_Panel", play.Screen);
+        play.Restart();
+        play.Shows("Login_Panel:");
+    }
+
+    [Fact]
+    public void FooterPanelsUserInfoRateUsAndInviteShares()
+    {
+        using var play = new Play();
+        var phone = Play.NewPhone();
+        play.RegisterGuest("Lata", phone);
+        foreach (var (click, panel, close) in new[] { ("PolicyClick", "PrivacyPolicy_Panel", "policy"), ("LegalityClick", "Legality_Panel", "legality"), ("ConditionsClick", "Terms_Conditions_Panel", "terms") })
+        {
+            play.Do("Table_Selection_Panel." + click);
+            play.Shows(panel + ":");
+            play.Shows(close + " selected [selected]");
+            play.Do(panel + ".CloseClick");
+            Assert.DoesNotContain(panel, play.Screen);
+            Assert.DoesNotContain("selected [selected]", play.Screen);
+        }
+        play.Do("Table_Selection_Panel.GameInfoClick");
+        play.Shows("GameInfo_Panel:");
+        play.Do("GameInfo_Panel.CloseClick", "Table_Selection_Panel.ProfilePicClick");
+        play.Shows("UserInfo_Panel: profilePic [guest avatar 1] | userNameText: Lata | numberText: " + phone + " | totalMoneyText: ₹ 10,000 | fbImage [google off] | guestImage [guest on] | numberRegistered [number registered]");
+        play.Do("UserInfo_Panel.CloseClick", "Table_Selection_Panel.RateUsClick");
+        play.Shows("log: [open url] https://play.google.com/store/apps/details?id=com.example.cardgame");
+        play.Do("Table_Selection_Panel.InviteFriendsClick", "Invite_Friends_Panel.FBShareClick");
+        play.Shows("log: [share] Khaal: Come and Play with Me !");
+        play.Do("Invite_Friends_Panel.WhatsappShareClick");
+        play.Shows("log: [share to WhatsApp] Come and Play with Me !");
+        play.Do("Invite_Friends_Panel.DirectShareClick");
+        play.Shows("+ invite picture");
+    }
+
+    [Fact]
+    public void EscapeOpensTheExitPanelAndExitQuits()
+    {
+        using var play = new Play();
+        play.Do("escape");
+        play.Shows("Exit_Panel:");
+        play.Do("Exit_Panel.CloseClick");
+        Assert.DoesNotContain("Exit_Panel", play.Screen);
+        play.Do("escape", "Exit_Panel.ExitClick");
+        Assert.True(Host.Quit);
+    }
+
+    [Fact]
+    public void PlayTableNeedsTheTableAmountThenJoinsARoomAndLoadsTheTable()
+    {
+        using var play = new Play(startingBalance: 60);
+        play.RegisterGuest("Zoya", Play.NewPhone());
+        play.Do("Table_Selection_Panel.PlayTableClick", "wait 1");
+        play.Shows("tables: table [table selected] | boot: 10 | table [table] | boot: 50");
+        play.Do("swipe Snap_Table 2");
+        play.Shows("table [table] | boot: 50 | table [table selected] | boot: 100");
+        play.Do("Select_Table_Panel.JoinTableClick");
+        play.Shows("messageText: You don't have enough Money to Play this table !");
+        play.Do("UtilityMessagePanel.CloseClick", "swipe Snap_Table -1", "Select_Table_Panel.JoinTableClick", "wait 2");
+        play.Shows("== Table ==");
+        play.Shows("Zoya: userNameTxt: Zoya | moneyText: 60");
+        Assert.Equal(50, PhotonNetwork.room.CustomProperties["TableBoot"]);
+    }
+
+    [Fact]
+    public void PrivateTableSliderCreateAndJoinByName()
+    {
+        using var play = new Play();
+        var phone = Play.NewPhone();
+        play.RegisterGuest("Ira", phone);
+        play.Do("Table_Selection_Panel.PrivateTableClick");
+        play.Shows("potLimitText: ₹10,240 | maxBetLimitText: ₹1,280 | bootAmountText: ₹10 | minLimitText: ₹10 | maxLimitText: ₹1,000");
+        play.Do("slide PrivateTable_Panel.bootSlider 1.6");
+        play.Shows("potLimitText: ₹51,200 | maxBetLimitText: ₹6,400");
+        play.Shows("bootAmountText: ₹50");
+        play.Shows("createButton (can't be clicked)");
+        Assert.StartsWith("! createButton can't be clicked", play.Do("PrivateTable_Panel.CreateTableClick"));
+        play.Do("slide PrivateTable_Panel.bootSlider 0", "PrivateTable_Panel.CreateTableClick", "wait 2");
+        play.Shows("== Table ==");
+        Assert.Equal("PrivateTable:1001", PhotonNetwork.room.Name);
+        Assert.False(PhotonNetwork.room.IsVisible);
+        play.Shows("[inviteObj]");
+        play.Do("wait 15");
+        Assert.Contains("[inviteObj]", play.Line("Seat 0"));
+
+        play.Do("Table_Panel.BackClick", "BackTable_Panel.ExitClick", "wait 2");
+        play.Do("Table_Selection_Panel.PrivateTableClick", "PrivateTable_Panel.JoinTableClick", "Join_Table_Panel.JoinRoomClick");
+        play.Shows("errorRoomNameTxt: Please Enter Table Name");
+        play.Do("type Join_Table_Panel.enterRoomName 999", "Join_Table_Panel.JoinRoomClick", "wait 1");
+        play.Shows("errorRoomNameTxt: Table does not exist or is full !");
+        play.Do("type Join_Table_Panel.enterRoomName 1001", "Join_Table_Panel.JoinRoomClick", "wait 2");
+        play.Shows("== Table ==");
+        Assert.Equal("PrivateTable:1001", PhotonNetwork.room.Name);
+    }
+}
