@@ -197,7 +197,7 @@ public static class Host
                 case UniWebView w when w.shown: items.Add("web view: " + w.pageText); break;
             }
         }
-        if (go.transform.childCount == 0 && components.All(c => c is Transform || c is Animation || c is Button) && !top) items.Add("[" + go.name + "]");
+        if (go.transform.childCount == 0 && components.All(c => c is Transform || c is Animation || (c is Button b && b.interactable)) && !top) items.Add("[" + go.name + "]");
         foreach (Transform child in Enumerable.Range(0, go.transform.childCount).Select(go.transform.GetChild)) Collect(child.gameObject, items, false);
     }
 }
