@@ -89,6 +89,7 @@ namespace UnityEngine
     public static class Random
     {
         internal static System.Random source = new System.Random();
+        public static void InitState(int seed) => source = new System.Random(seed);
         /// <summary>An int from min up to, not including, max, as Unity's int overload.</summary>
         public static int Range(int min, int max) => max <= min ? min : source.Next(min, max);
     }
