@@ -157,6 +157,7 @@ public class PlayerCore : Photon.PunBehaviour
             case chaalEvent:
             case sideShowEvent:
                 User_Panel mover = cardManager.currentUsers[(int)data[0]];
+                mover.OpponentStopAnimation();
                 cardManager.table_Panel.bootAmount = (int)data[2];
                 cardManager.table_Panel.currentBetPlus = (int)data[3];
                 if (eventCode != sideShowEvent)

@@ -86,3 +86,27 @@ public sealed class Play : IDisposable
         try { Directory.Delete(Folder, true); } catch (IOException) { }
     }
 }
+
+/// <summary>Another player of the room, as a test stands for it through the Photon stand-in.</summary>
+public static class Others
+{
+    static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+
+    /// <summary>An account on the web service holding the amount, seated as a player joining the room.</summary>
+    public static PhotonPlayer Join(string name, int amount = 5000)
+    {
+        var form = new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { ["amount"] = amount.ToString() });
+        var answer = client.PostAsync(StandIn.Settings.Server + "/wservice/v0.1/register_bot.php", form).Result.Content.ReadAsStringAsync().Result;
+        var id = Regex.Match(answer, "\"user_id\":\"(\\d+)\"").Groups[1].Value;
+        return PhotonServer.AddPlayer(name, "photon-" + name, new ExitGames.Client.Photon.Hashtable
+        {
+            { "userLoginId", id }, { "StandUp", 0 }, { "TimeOut", 0 }, { "WinlostMoney", 0 }, { "fbID", string.Empty }, { "profileURL", string.Empty },
+        });
+    }
+
+    public static void Ready(PhotonPlayer player) =>
+        PhotonServer.RaiseEventAs(player, 7, new object[] { player.UserId, User_Panel.statusClicked.IsReady }, ReceiverGroup.All);
+
+    /// <summary>The content of the last event with that code that this client sent to the others.</summary>
+    public static object[] Sent(byte code) => (object[])PhotonServer.SentToOthers.Last(e => e.code == code).content;
+}

@@ -1,0 +1,51 @@
+using System.Linq;
+using Xunit;
+
+public class PhotonTableTests
+{
+    [Fact]
+    public void TwoPlayersPlayARoundThroughTheEvents()
+    {
+        using var play = new Play();
+        play.RegisterGuest("Host", Play.NewPhone());
+        play.JoinFirstTable();
+        var sara = Others.Join("Sara");
+        play.Do("wait 1");
+        play.Shows("Sara: userNameTxt: Sara | moneyText: ₹ 5,000");
+        play.Shows("winText: New Round will begin in 10 Seconds !");
+        Assert.Equal(10f, Others.Sent(6)[0]);
+        Assert.StartsWith(PhotonNetwork.player.UserId + "," + sara.UserId, (string)PhotonNetwork.room.CustomProperties["SeatingArrangement"]);
+
+        play.Do("wait 11");
+        Assert.Equal(PhotonNetwork.player.UserId, PhotonServer.SentToOthers.Where(e => e.code == 7).Select(e => ((object[])e.content)[0]).Single());
+        Others.Ready(sara);
+        play.Do("wait 6");
+        var dealt = Others.Sent(0);
+        Assert.Equal(2, dealt.Length);
+        Assert.All(dealt, cards => Assert.Equal(4, ((int[])cards).Length));
+        Assert.Equal(0, Others.Sent(9)[0]);
+        play.Shows("[chaalButton]");
+
+        play.Do("Table_Panel.BlindClick");
+        Assert.Equal(new object[] { 0, 10, 10, 0 }, Others.Sent(PlayerCore.blindEvent));
+        Assert.DoesNotContain("[chaalButton]", play.Screen);
+        PhotonServer.RaiseEventAs(sara, PlayerCore.blindEvent, new object[] { 1, 10, 10, 0 });
+        play.Do("wait 1.2");
+        play.Shows("userStatusText: BLIND");
+        play.Shows("totalTableMoneyTxt: 40");
+        play.Shows("[chaalButton]");
+
+        play.Do("Table_Panel.ShowClick", "ThrowCard_Panel.ThrowCard 3");
+        Assert.Equal(new object[] { 0, 3, 0 }, Others.Sent(5));
+        PhotonServer.RaiseEventAs(sara, 5, new object[] { 1, 0, 0 });
+        play.Do("Table_Panel.ShowClick");
+        Assert.Equal(20, Others.Sent(PlayerCore.showEvent)[1]);
+        play.Do("wait 2");
+        Assert.Matches(@"winText: (Host|Sara) has win the game !", play.Screen);
+        play.Shows("amount: 54 | amount: 6");
+        bool hostWon = play.Screen.Contains("winText: Host has win the game !");
+        play.Do("wait 7");
+        play.Shows("userNameTxt: Host | moneyText: " + (hostWon ? "10,014" : "9,960"));
+        play.Shows("userNameTxt: Sara | moneyText: ₹ " + (hostWon ? "5,000" : "5,054"));
+    }
+}
