@@ -46,7 +46,7 @@ public sealed class Play : IDisposable
     public string Do(string line)
     {
         Screen = Host.Execute(line);
-        Assert.DoesNotContain("log: Exception", Screen);
+        Assert.False(Screen.Contains("log: Exception"), Screen);
         return Screen;
     }
 
@@ -109,4 +109,28 @@ public static class Others
 
     /// <summary>The content of the last event with that code that this client sent to the others.</summary>
     public static object[] Sent(byte code) => (object[])PhotonServer.SentToOthers.Last(e => e.code == code).content;
+}
+
+public static class Deal
+{
+    /// <summary>A registered guest, master of a public table, with the others seated and ready, after the deal.</summary>
+    public static PhotonPlayer[] Table(Play play, params string[] names)
+    {
+        play.RegisterGuest("Host", Play.NewPhone());
+        play.JoinFirstTable();
+        var others = names.Select(n => Others.Join(n)).ToArray();
+        play.Do("wait 11");
+        foreach (var other in others) Others.Ready(other);
+        play.Do("wait 6");
+        return others;
+    }
+
+    /// <summary>Gives a player of the round its cards (numbers of CardManager.cardTextures), as the deal would.</summary>
+    public static void Cards(int index, params int[] cards) => UnityEngine.Engine.OnLoop(() =>
+    {
+        var user = CardManager.instance.currentUsers[index];
+        user.userCardNo = cards.ToList();
+        user.userPoints.Clear();
+        foreach (var card in cards) CardManager.instance.checkNumber_Points(card, index);
+    });
 }
