@@ -1540,7 +1540,11 @@ public class CardManager : MonoBehaviour
 			{
 				if (UserProfile.Instance.currentSeats[i].Equals(string.Empty))
 				{
-					if (i.Equals(1))
+					if (i.Equals(0))
+					{
+						strSeat += photonPlayer.UserId + "," + UserProfile.Instance.currentSeats[1] + "," + UserProfile.Instance.currentSeats[2] + "," + UserProfile.Instance.currentSeats[3] + "," + UserProfile.Instance.currentSeats[4];
+					}
+					else if (i.Equals(1))
 					{
 						strSeat += photonPlayer.UserId + "," + UserProfile.Instance.currentSeats[2] + "," + UserProfile.Instance.currentSeats[3] + "," + UserProfile.Instance.currentSeats[4];
 					}

@@ -105,9 +105,11 @@ public class LobbyJobTests
         play.Do("Login_Panel.Google_Login", "wait 1");
         play.Shows("titleText: Login Failed");
 
-        StandIn.Settings.GoogleAccount = "Neha G|g-1001|https://photos.example/neha.png";
+        var picture = Path.Combine(play.Folder, "neha.png");
+        File.WriteAllBytes(picture, Texture2D.BlankPng);
+        StandIn.Settings.GoogleAccount = "Neha G|g-1001|" + new System.Uri(picture);
         play.Do("UtilityMessagePanel.CloseClick", "Login_Panel.Google_Login", "wait 1");
-        play.Shows("profileNameText: Neha G");
+        play.Shows("profileNameText: Neha G | profileImage [neha.png]");
         play.Shows("paytmInputNumber = \"\" (ENTER NUMBER)");
         play.Do("Table_Selection_Panel.PlayTableClick");
         play.Shows("messageText: Please Verify your Registered Paytm Number !");

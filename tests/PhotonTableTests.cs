@@ -49,3 +49,35 @@ public class PhotonTableTests
         play.Shows("userNameTxt: Sara | moneyText: ₹ " + (hostWon ? "5,000" : "5,054"));
     }
 }
+
+public class SeatingTests
+{
+    [Fact]
+    public void JoiningAndLeavingPlayersKeepTheSeatingOfTheOthers()
+    {
+        using var play = new Play();
+        play.RegisterGuest("Host", Play.NewPhone());
+        play.Do("Table_Selection_Panel.PlayTableClick", "wait 1", "Select_Table_Panel.JoinTableClick", "wait 0.5");
+        var host = PhotonNetwork.player.UserId;
+        PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "SeatingArrangement", "," + host + ",,," } });
+        play.Do("wait 2");
+        var sara = Others.Join("Sara");
+        play.Do("wait 0.5");
+        Assert.Equal("photon-Sara," + host + ",,,", PhotonNetwork.room.CustomProperties["SeatingArrangement"]);
+        var tom = Others.Join("Tom");
+        play.Do("wait 0.5");
+        Assert.Equal("photon-Sara," + host + ",photon-Tom,,", PhotonNetwork.room.CustomProperties["SeatingArrangement"]);
+        Assert.Contains("userNameTxt: Sara", play.Line("Sara"));
+        Assert.Contains("userNameTxt: Tom", play.Line("Tom"));
+
+        PhotonServer.RemovePlayer(sara);
+        play.Do("wait 0.5");
+        Assert.Equal("," + host + ",photon-Tom,,", PhotonNetwork.room.CustomProperties["SeatingArrangement"]);
+        Assert.DoesNotContain("userNameTxt: Sara", play.Screen);
+        Assert.Contains("[waitOtherPlayer]", play.Line("Sara"));
+        Others.Join("Uma");
+        play.Do("wait 0.5");
+        Assert.Equal("photon-Uma," + host + ",photon-Tom,,", PhotonNetwork.room.CustomProperties["SeatingArrangement"]);
+        Assert.Contains("userNameTxt: Uma", play.Line("Uma"));
+    }
+}
