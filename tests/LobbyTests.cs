@@ -113,7 +113,9 @@ public class LobbyJobTests
         play.Shows("paytmInputNumber = \"\" (ENTER NUMBER)");
         play.Do("Table_Selection_Panel.PlayTableClick");
         play.Shows("messageText: Please Verify your Registered Paytm Number !");
-        play.Do("UtilityMessagePanel.CloseClick", "type Table_Selection_Panel.paytmInputNumber 12ab", "Table_Selection_Panel.RegisterGoogle");
+        play.Do("UtilityMessagePanel.CloseClick", "Table_Selection_Panel.ShopClick");
+        play.Shows("Verify_Number_Panel:");
+        play.Do("Verify_Number_Panel.VerifyNowClick", "type Table_Selection_Panel.paytmInputNumber 12ab", "Table_Selection_Panel.RegisterGoogle");
         play.Shows("errorPaytmMobileNoText: PLEASE ENTER YOUR NUMBER IN DIGITS !");
         var phone = Play.NewPhone();
         play.Do("type Table_Selection_Panel.paytmInputNumber " + phone, "Table_Selection_Panel.RegisterGoogle");

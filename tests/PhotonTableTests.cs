@@ -25,6 +25,7 @@ public class PhotonTableTests
         Assert.All(dealt, cards => Assert.Equal(4, ((int[])cards).Length));
         Assert.Equal(0, Others.Sent(9)[0]);
         play.Shows("[chaalButton]");
+        Assert.DoesNotContain("bot avatar", play.Screen);
 
         play.Do("Table_Panel.BlindClick");
         Assert.Equal(new object[] { 0, 10, 10, 0 }, Others.Sent(PlayerCore.blindEvent));
@@ -79,5 +80,36 @@ public class SeatingTests
         play.Do("wait 0.5");
         Assert.Equal("photon-Uma," + host + ",photon-Tom,,", PhotonNetwork.room.CustomProperties["SeatingArrangement"]);
         Assert.Contains("userNameTxt: Uma", play.Line("Uma"));
+    }
+}
+
+public class StandingTests
+{
+    [Fact]
+    public void OtherPlayersStandUpAndSitAgainAndAStandingPlayerIsSeatedStandingOnEntry()
+    {
+        using var play = new Play();
+        play.RegisterGuest("Host", Play.NewPhone());
+        play.Do("Table_Selection_Panel.PrivateTableClick", "PrivateTable_Panel.CreateTableClick", "wait 2");
+        var tom = Others.Join("Tom");
+        play.Do("wait 0.5");
+        Assert.Contains("userNameTxt: Tom", play.Line("Tom"));
+        play.Shows("winText: New Round will begin in");
+
+        tom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "StandUp", 1 } });
+        play.Do("wait 0.5");
+        Assert.Contains("[waitOtherPlayer]", play.Line("Tom"));
+        Assert.DoesNotContain("userNameTxt: Tom", play.Screen);
+        tom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "StandUp", 2 } });
+        play.Do("wait 0.5");
+        Assert.Contains("userNameTxt: Tom", play.Line("Tom"));
+
+        tom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "StandUp", 1 } });
+        play.Do("Table_Panel.BackClick", "BackTable_Panel.ExitClick", "wait 2");
+        play.Do("Table_Selection_Panel.PrivateTableClick", "PrivateTable_Panel.JoinTableClick", "type Join_Table_Panel.enterRoomName 1001", "Join_Table_Panel.JoinRoomClick", "wait 2");
+        play.Shows("== Table ==");
+        Assert.False(PhotonNetwork.isMasterClient);
+        Assert.Contains("[seatHereObj]", play.Line("Tom"));
+        Assert.DoesNotContain("New Round will begin", play.Screen);
     }
 }
