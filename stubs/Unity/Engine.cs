@@ -232,7 +232,7 @@ namespace UnityEngine
         public static void Run(float seconds)
         {
             float end = Time.time + seconds - frameTime / 2;
-            do Step(); while (Time.time < end && !quit);
+            while (Time.time < end && !quit) Step();
         }
 
         public static void Step() => OnLoop(Frame);
