@@ -63,6 +63,24 @@ public static class Host
     {
         var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string refusal = null;
+        try
+        {
+            refusal = Carry(words);
+        }
+        catch (FormatException)
+        {
+            refusal = "not a number in: " + line;
+        }
+        var text = new StringBuilder();
+        if (refusal != null) text.AppendLine("! " + refusal);
+        text.Append(Screen());
+        foreach (var log in Debug.Take()) text.AppendLine("log: " + log);
+        return text.ToString();
+    }
+
+    static string Carry(string[] words)
+    {
+        string refusal = null;
         if (words.Length == 0 || words[0] == "look") { }
         else if (words[0] == "wait" && words.Length > 1) Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
         else if (words[0] == "escape") { Input.Press(KeyCode.Escape); Engine.Run(0.1f); }
@@ -78,11 +96,7 @@ public static class Host
             };
             Engine.Run(0.1f);
         }
-        var text = new StringBuilder();
-        if (refusal != null) text.AppendLine("! " + refusal);
-        text.Append(Screen());
-        foreach (var log in Debug.Take()) text.AppendLine("log: " + log);
-        return text.ToString();
+        return refusal;
     }
 
     static bool OnScreen(GameObject go)
@@ -118,6 +132,7 @@ public static class Host
             if (go.GetComponent<Button>() is Button b && !b.interactable) return buttonField + " can't be clicked now";
         }
         var parameters = method.GetParameters();
+        if (parameters.Length > 0 && argument == null) return handlerName + " takes a " + parameters[0].ParameterType.Name;
         var args = parameters.Length == 0 ? null : new[] { Convert.ChangeType(argument, parameters[0].ParameterType, CultureInfo.InvariantCulture) };
         Engine.OnLoop(() => method.Invoke(target, args));
         return null;
@@ -129,7 +144,7 @@ public static class Host
         var target = dot < 0 ? null : Find(reference.Substring(0, dot));
         var field = target?.GetType().GetField(reference.Substring(dot + 1));
         if (field == null) return "no field " + reference;
-        var widget = (Component)field.GetValue(target);
+        if (!(field.GetValue(target) is Component widget)) return reference + " is not a widget";
         if (!OnScreen(widget.gameObject)) return reference + " is not on screen";
         Engine.OnLoop(() => set(widget));
         return null;

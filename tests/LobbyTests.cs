@@ -202,7 +202,7 @@ public class LobbyPanelTests
         play.Do("UserInfo_Panel.CloseClick", "Table_Selection_Panel.RateUsClick");
         play.Shows("log: [open url] https://play.google.com/store/apps/details?id=com.example.cardgame");
         play.Do("Table_Selection_Panel.InviteFriendsClick", "Invite_Friends_Panel.FBShareClick");
-        play.Shows("log: [share] Khaal: Come and Play with Me !");
+        play.Shows("Come and Play with Me !\nhttps://play.google.com/store/apps/details?id=com.example.cardgame");
         play.Do("Invite_Friends_Panel.WhatsappShareClick");
         play.Shows("log: [share to WhatsApp] Come and Play with Me !");
         play.Do("Invite_Friends_Panel.DirectShareClick");

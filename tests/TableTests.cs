@@ -123,7 +123,7 @@ public class TableTests
         play.Do("UserDetails_Panel.CloseClick", "Table_Panel.CameraClick", "wait 1.5");
         play.Shows("screenshot [");
         play.Do("ScreenShot_Panel.ShareClick");
-        play.Shows("log: [share] Khaal: Come and Play with Me !");
+        play.Shows("Come and Play with Me !\nhttps://play.google.com/store/apps/details?id=com.example.cardgame");
         play.Do("ScreenShot_Panel.CloseClick", "Table_Panel.InviteFriendsClick");
         play.Shows("Invite Room Name : 1");
     }

@@ -201,7 +201,7 @@ public static class PhotonNetwork
     {
         if (!OnMaster) return false;
         PhotonServer.Prune();
-        var found = PhotonServer.rooms.FirstOrDefault(r => r.IsVisible && PhotonServer.CanJoin(r, player.UserId)
+        var found = PhotonServer.rooms.FirstOrDefault(r => r.IsVisible && PhotonServer.CanJoin(r, null) && r.players.All(p => p.UserId != player.UserId)
             && (expectedMaxPlayers == 0 || r.MaxPlayers == expectedMaxPlayers)
             && expectedCustomRoomProperties.All(e => r.options.CustomRoomPropertiesForLobby.Contains(e.Key) && Equals(r.CustomProperties[e.Key], e.Value)));
         if (found == null) Callback(pb => pb.OnPhotonRandomJoinFailed(new object[] { (short)32760, "No match found" }));

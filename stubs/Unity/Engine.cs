@@ -274,6 +274,10 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Subtree(GameObject go) =>
             new[] { go }.Concat(go.transform.children.ToList().SelectMany(t => Subtree(t.gameObject)));
 
+        /// <summary>The object and those below it that are active themselves, down to the first inactive one.</summary>
+        static IEnumerable<GameObject> ActiveSubtree(GameObject go) =>
+            new[] { go }.Concat(go.transform.children.Where(t => t.gameObject.activeSelf).ToList().SelectMany(t => ActiveSubtree(t.gameObject)));
+
         public static IEnumerable<T> FindAll<T>() => roots.ToList().SelectMany(Subtree).SelectMany(g => g.components.OfType<T>());
 
         static IEnumerable<MonoBehaviour> Behaviours() => FindAll<MonoBehaviour>();
@@ -286,7 +290,7 @@ namespace UnityEngine
 
         internal static void HierarchyChanged(GameObject go, bool nowActive)
         {
-            foreach (var mb in Subtree(go).Where(g => g.activeSelf || g == go).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+            foreach (var mb in ActiveSubtree(go).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
             {
                 if (nowActive) { if (mb.gameObject.activeInHierarchy) Wake(mb); }
                 else
