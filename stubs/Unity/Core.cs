@@ -37,7 +37,7 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
+        internal static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
         public static float SmoothStep(float from, float to, float t)
         {
             t = Clamp01(t);
@@ -188,16 +188,14 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, Action> clips = new Dictionary<string, Action>();
-        public string playing;
         public void AddClip(string clipName, Action endState) => clips[clipName] = endState;
-        public bool Play() { playing = "default"; return true; }
+        public bool Play() => true;
         public bool Play(string clipName)
         {
-            playing = clipName;
             if (clips.TryGetValue(clipName, out var apply)) apply();
             return true;
         }
-        public void Stop() => playing = null;
+        public void Stop() { }
     }
 
     public static class ScreenCapture

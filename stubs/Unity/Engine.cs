@@ -44,8 +44,6 @@ namespace UnityEngine
             else Engine.roots.Add(this);
         }
 
-        public GameObject gameObject => this;
-
         public void SetActive(bool value)
         {
             if (activeSelf == value) return;

@@ -36,12 +36,11 @@ namespace UnityEngine.Networking
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         static readonly string[] gameHosts = { "cardgame.example", "cardgame-api.example", "game-server.example", "game-api.example" };
-        public string url { get; }
+        readonly string url;
         readonly WWWForm form;
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public DownloadHandler downloadHandler { get; private set; } = new DownloadHandler();
 
         UnityWebRequest(string url, WWWForm form) { this.url = url; this.form = form; }
@@ -67,7 +66,6 @@ namespace UnityEngine.Networking
                 if (u.IsFile)
                 {
                     body = File.ReadAllBytes(u.LocalPath);
-                    responseCode = 200;
                 }
                 else
                 {
@@ -75,8 +73,7 @@ namespace UnityEngine.Networking
                         ? client.GetAsync(Route(url)).GetAwaiter().GetResult()
                         : client.PostAsync(Route(url), new FormUrlEncodedContent(form.fields)).GetAwaiter().GetResult();
                     body = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-                    responseCode = (long)response.StatusCode;
-                    if (responseCode >= 400) { isHttpError = true; error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase; }
+                    if ((int)response.StatusCode >= 400) { isHttpError = true; error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase; }
                 }
                 downloadHandler.data = body;
                 if (!isHttpError && downloadHandler is DownloadHandlerTexture t)
