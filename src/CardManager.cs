@@ -998,7 +998,7 @@ public class CardManager : MonoBehaviour
 
 		if (currentUsers.Contains(roomUsers[indexValue]))
 		{
-			currentUsers.RemoveAt(indexValue);
+			currentUsers.Remove(roomUsers[indexValue]);
 		}
 
 		roomUsers.RemoveAt(indexValue);

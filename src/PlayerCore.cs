@@ -100,6 +100,7 @@ public class PlayerCore : Photon.PunBehaviour
         else
         {
             user.KickPhotonPlayer();
+            user.ChaalAfterThrowCard_ShowGame();
             SendMove(sideShowEvent, user.bootAmount);
             NextTurn();
         }

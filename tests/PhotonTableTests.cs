@@ -81,6 +81,20 @@ public class SeatingTests
         Assert.Equal("photon-Uma," + host + ",photon-Tom,,", PhotonNetwork.room.CustomProperties["SeatingArrangement"]);
         Assert.Contains("userNameTxt: Uma", play.Line("Uma"));
     }
+
+    [Fact]
+    public void APlayerLeavingAfterAnotherTookAFreedChairLeavesTheRound()
+    {
+        using var play = new Play();
+        var others = Deal.Table(play, "Sara", "Tom");
+        PhotonServer.RemovePlayer(others[0]);
+        play.Do("wait 0.5");
+        Others.Join("Ann");
+        play.Do("wait 0.5");
+        PhotonServer.RemovePlayer(others[1]);
+        play.Do("wait 0.5");
+        Assert.DoesNotContain(CardManager.instance.currentUsers, user => user.userId == others[1].UserId);
+    }
 }
 
 public class StandingTests

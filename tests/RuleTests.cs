@@ -87,6 +87,7 @@ public class RuleTests
         play.Shows("packed_TimeOUT_StatusText: Packed");
         Assert.Contains("packed_TimeOUT_StatusText: Packed", play.Line("Tom"));
         Assert.Contains("timerFillAmount", play.Line("Sara"));
+        Assert.DoesNotContain("timerFillAmount", play.Line("Host"));
 
         PhotonServer.RaiseEventAs(others[0], PlayerCore.blindEvent, new object[] { 1, 10, 10, 0 });
         play.Do("wait 0.5");
