@@ -304,6 +304,7 @@ public class Guest_Login_Panel : Singleton<Guest_Login_Panel>
 		if (guestInputName.text.Equals(string.Empty))
 		{
 			errorUserNameText.text = "PLEASE ENTER YOUR USERNAME !";
+			return;
 		}
 
 		bool isNumber = this.guestInputNumber.text.All(char.IsDigit);
@@ -471,7 +472,6 @@ public class Guest_Login_Panel : Singleton<Guest_Login_Panel>
 
 				if (type.Equals("True"))
 				{
-					UserProfile.Instance.userPaytmRegisterNumber = paytmInputNumber.text;
 					this.paytmInputNumber.text = string.Empty;
 					this.paytmInputNumber.placeholder.GetComponent<Text>().text = "ENTER OTP";
 

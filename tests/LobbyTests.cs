@@ -11,10 +11,13 @@ public class LobbyTests
         play.Shows("Login_Panel:");
         play.RegisterGuest("Ravi", Play.NewPhone());
         play.Shows("profileNameText: Ravi");
+        play.JoinFirstTable();
+        play.Do("wait 20", "Table_Panel.BackClick", "BackTable_Panel.ExitClick", "wait 2");
+        play.Shows("YOU HAVE LOST ₹10 CHIPS");
 
         play.Restart();
         play.Do("wait 1");
-        play.Shows("profileNameText: Ravi | userCashText: ₹ 10,000 | profileImage [guest avatar 1]");
+        play.Shows("profileNameText: Ravi | userCashText: ₹ 9,990 | profileImage [guest avatar 1]");
 
         StandIn.Settings.Offline = true;
         play.Restart();
@@ -46,6 +49,7 @@ public class LobbyJobTests
         play.Shows("[login_VerifyOTPObj]");
         play.Do("type Guest_Login_Panel.paytmInputNumber 0000", "Guest_Login_Panel.Login_VerifyOTPClick");
         play.Shows("errorPaytmMobileNoText: Invalid OTP !");
+        play.Do("wait 60", "Guest_Login_Panel.ResendOTPClick");
         play.Do("type Guest_Login_Panel.paytmInputNumber " + play.LastOtp(phone), "Guest_Login_Panel.Login_VerifyOTPClick", "wait 1");
         play.Shows("profileNameText: Asha | userCashText: ₹ 10,000");
     }
@@ -54,9 +58,13 @@ public class LobbyJobTests
     public void GuestRegistrationChecksItsFieldsAndTakesSwipedCameraOrGalleryPicture()
     {
         using var play = new Play();
-        play.Do("Login_Panel.Guest_Login", "Guest_Login_Panel.RegisterClick", "Guest_Login_Panel.SubmitClick");
-        play.Shows("errorUserNameText: PLEASE ENTER YOUR USERNAME ! | errorMobileNoText: PLEASE ENTER YOUR NUMBER !");
-        play.Do("type Guest_Login_Panel.guestInputName Kiran", "type Guest_Login_Panel.guestInputNumber 12345", "Guest_Login_Panel.SubmitClick");
+        var phone = Play.NewPhone();
+        play.Do("Login_Panel.Guest_Login", "Guest_Login_Panel.RegisterClick", "type Guest_Login_Panel.guestInputNumber " + phone, "Guest_Login_Panel.SubmitClick");
+        play.Shows("errorUserNameText: PLEASE ENTER YOUR USERNAME !");
+        Assert.DoesNotContain(play.ServerOutput, l => l.Contains("[SMS to " + phone + "]"));
+        play.Do("type Guest_Login_Panel.guestInputName Kiran", "type Guest_Login_Panel.guestInputNumber", "Guest_Login_Panel.SubmitClick");
+        play.Shows("errorMobileNoText: PLEASE ENTER YOUR NUMBER !");
+        play.Do("type Guest_Login_Panel.guestInputNumber 12345", "Guest_Login_Panel.SubmitClick");
         play.Shows("errorMobileNoText: PLEASE ENTER YOUR 10 DIGIT PROPER NUMBER !");
 
         play.Do("swipe SnapScrolling 2");
@@ -69,7 +77,6 @@ public class LobbyJobTests
         play.Do("Guest_Login_Panel.GalleryClick");
         play.Shows("guestProfilePic [picked.png]");
 
-        var phone = Play.NewPhone();
         play.Do("type Guest_Login_Panel.guestInputNumber " + phone, "Guest_Login_Panel.SubmitClick");
         play.Do("type Guest_Login_Panel.paytmInputNumber " + play.LastOtp(phone), "Guest_Login_Panel.Register_VerifyOTPClick", "wait 1");
         play.Shows("profileNameText: Kiran | userCashText: ₹ 10,000 | profileImage [picked.png]");

@@ -13,21 +13,21 @@ using Xunit;
 /// <summary>A player at the start: the web service stand-in, the game booted on a fresh data folder, typed lines.</summary>
 public sealed class Play : IDisposable
 {
-    public readonly GameServer Server;
+    public GameServer Server;
     public readonly List<string> ServerOutput = new List<string>();
     public string Screen = string.Empty;
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "cardgame-test-" + Guid.NewGuid().ToString("N"));
     static readonly Random random = new Random();
+    readonly int startingBalance;
 
     public Play(int startingBalance = 10000)
     {
+        this.startingBalance = startingBalance;
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        Server = new GameServer(port, startingBalance, 10) { Output = line => { lock (ServerOutput) ServerOutput.Add(line); } };
-        Server.Start();
-        StandIn.Settings.Server = "http://127.0.0.1:" + port;
+        StartServer(port);
         StandIn.Settings.DataFolder = Folder;
         StandIn.Settings.Offline = false;
         StandIn.Settings.GalleryPick = null;
@@ -36,9 +36,18 @@ public sealed class Play : IDisposable
         Do("wait 0.5");
     }
 
-    /// <summary>The game started again on the same data folder and server, as a player reopening it.</summary>
+    void StartServer(int port)
+    {
+        Server = new GameServer(port, startingBalance, 10, Path.Combine(Folder, "webservice.json")) { Output = line => { lock (ServerOutput) ServerOutput.Add(line); } };
+        Server.Start();
+        StandIn.Settings.Server = "http://127.0.0.1:" + port;
+    }
+
+    /// <summary>The game and its web service stand-in started again on the same data folder, as a player reopening it.</summary>
     public void Restart()
     {
+        Server.Dispose();
+        StartServer(Server.Port);
         Host.Boot();
         Do("wait 0.5");
     }

@@ -1,5 +1,6 @@
 // Stand-in for the game's PHP web service under /wservice/v0.1/: a small HTTP server on loopback that
-// keeps its accounts in memory and computes every answer from what it is sent. The SMS gateway is not
+// keeps its accounts, and the ids and codes it hands out, in one JSON file (read at start, written when
+// they change), and computes every answer from what it is sent. The SMS gateway is not
 // rebuilt: an OTP is printed on this server's output. A number counts as registered once verified. add_money.php stands for the payment gateway,
 // which is billing: it answers that nothing was paid, unless a test's own call marked the payment paid.
 // c_key and c_secret are not checked.
@@ -24,6 +25,12 @@ namespace WebServer
             public int Balance;
         }
 
+        class Saved
+        {
+            public List<Account> Accounts;
+            public int LastId, LastCode, LastTable;
+        }
+
         public int Port { get; }
         public int StartingBalance { get; }
         public int Commission { get; }
@@ -33,13 +40,30 @@ namespace WebServer
         readonly string tables;
         readonly HttpListener listener = new HttpListener();
         readonly System.Random random = new System.Random();
+        readonly string dataFile;
+        static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { IncludeFields = true };
+        string saved;
         int lastId, lastCode, lastTable;
 
-        public GameServer(int port, int startingBalance, int commission)
+        /// <param name="dataFile">The file that keeps the accounts and the ids and codes handed out.</param>
+        public GameServer(int port, int startingBalance, int commission, string dataFile)
         {
-            Port = port; StartingBalance = startingBalance; Commission = commission;
+            Port = port; StartingBalance = startingBalance; Commission = commission; this.dataFile = dataFile;
             tables = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "tables.json"));
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            if (!File.Exists(dataFile)) return;
+            saved = File.ReadAllText(dataFile);
+            var state = JsonSerializer.Deserialize<Saved>(saved, jsonOptions);
+            accounts.AddRange(state.Accounts);
+            (lastId, lastCode, lastTable) = (state.LastId, state.LastCode, state.LastTable);
+        }
+
+        void Save()
+        {
+            var state = JsonSerializer.Serialize(new Saved { Accounts = accounts, LastId = lastId, LastCode = lastCode, LastTable = lastTable }, jsonOptions);
+            if (state == saved) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(dataFile)));
+            File.WriteAllText(dataFile, saved = state);
         }
 
         public void Start()
@@ -72,7 +96,11 @@ namespace WebServer
             string answer;
             var path = request.Url.AbsolutePath;
             if (!path.StartsWith("/wservice/v0.1/")) { context.Response.StatusCode = 404; answer = "Not Found"; }
-            else lock (accounts) answer = Answer(path.Substring("/wservice/v0.1/".Length), name => fields[name] ?? string.Empty);
+            else lock (accounts)
+                {
+                    answer = Answer(path.Substring("/wservice/v0.1/".Length), name => fields[name] ?? string.Empty);
+                    Save();
+                }
             var bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.ContentType = "application/json; charset=utf-8";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
