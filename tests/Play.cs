@@ -38,7 +38,7 @@ public sealed class Play : IDisposable
 
     void StartServer(int port)
     {
-        Server = new GameServer(port, startingBalance, 10, Path.Combine(Folder, "webservice.json")) { Output = line => { lock (ServerOutput) ServerOutput.Add(line); } };
+        Server = new GameServer(port, startingBalance, 10, Folder) { Output = line => { lock (ServerOutput) ServerOutput.Add(line); } };
         Server.Start();
         StandIn.Settings.Server = "http://127.0.0.1:" + port;
     }

@@ -40,15 +40,17 @@ namespace WebServer
         readonly string tables;
         readonly HttpListener listener = new HttpListener();
         readonly System.Random random = new System.Random();
-        readonly string dataFile;
+        readonly string dataFolder, dataFile;
         static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { IncludeFields = true };
         string saved;
         int lastId, lastCode, lastTable;
 
-        /// <param name="dataFile">The file that keeps the accounts and the ids and codes handed out.</param>
-        public GameServer(int port, int startingBalance, int commission, string dataFile)
+        /// <param name="dataFolder">The folder of webservice.json, which keeps the accounts and the ids and codes handed out.</param>
+        public GameServer(int port, int startingBalance, int commission, string dataFolder)
         {
-            Port = port; StartingBalance = startingBalance; Commission = commission; this.dataFile = dataFile;
+            Port = port; StartingBalance = startingBalance; Commission = commission;
+            this.dataFolder = dataFolder;
+            dataFile = Path.Combine(dataFolder, "webservice.json");
             tables = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "tables.json"));
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             if (!File.Exists(dataFile)) return;
@@ -62,7 +64,7 @@ namespace WebServer
         {
             var state = JsonSerializer.Serialize(new Saved { Accounts = accounts, LastId = lastId, LastCode = lastCode, LastTable = lastTable }, jsonOptions);
             if (state == saved) return;
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(dataFile)));
+            Directory.CreateDirectory(dataFolder);
             File.WriteAllText(dataFile, saved = state);
         }
 

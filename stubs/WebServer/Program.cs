@@ -1,7 +1,6 @@
 // Starts the web service stand-in on its own: dotnet run --project stubs/WebServer [port] [starting balance] [commission];
 // its accounts are kept in webservice.json in the CARDGAME_DATA folder (default gamedata).
 using System;
-using System.IO;
 using System.Threading;
 
 namespace WebServer
@@ -13,7 +12,7 @@ namespace WebServer
             int Arg(int i, string env, int fallback) =>
                 args.Length > i ? int.Parse(args[i]) : int.TryParse(Environment.GetEnvironmentVariable(env), out var v) ? v : fallback;
             using var server = new GameServer(Arg(0, "CARDGAME_SERVER_PORT", 8089), Arg(1, "CARDGAME_START_BALANCE", 10000), Arg(2, "CARDGAME_COMMISSION", 10),
-                Path.Combine(Environment.GetEnvironmentVariable("CARDGAME_DATA") ?? "gamedata", "webservice.json"));
+                Environment.GetEnvironmentVariable("CARDGAME_DATA") ?? "gamedata");
             server.Start();
             Thread.Sleep(Timeout.Infinite);
         }
