@@ -46,7 +46,7 @@ public class GoogleLogin : MonoBehaviour
         GoogleSignIn.Configuration.UseGameSignIn = false;
         GoogleSignIn.Configuration.RequestIdToken = true;
         GoogleSignIn.DefaultInstance.SignIn ().ContinueWith (
-            OnAuthenticationFinished);
+            OnAuthenticationFinished, TaskScheduler.FromCurrentSynchronizationContext ());
     }
 
     public void OnSignOut()

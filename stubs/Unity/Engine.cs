@@ -1,12 +1,14 @@
 // Stand-in for the Unity engine's object model and player loop (UnityEngine.Object, GameObject,
 // Component, Transform, MonoBehaviour, coroutines, Invoke, scenes). Not Unity: a plain runner that
 // calls the game's scripts in Unity's order, in game time that advances only when the host steps it.
+// As in Unity, the loop's thread is the main thread: its SynchronizationContext runs posted work on the
+// next frame, and an object's GameObject can't be reached from another thread.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -70,7 +72,8 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        GameObject owner;
+        public GameObject gameObject { get { Engine.MainThreadOnly("get_gameObject"); return owner; } internal set => owner = value; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
@@ -184,7 +187,8 @@ namespace UnityEngine
         static string pendingScene;
         static float fixedAccumulator;
         public static string activeScene { get; private set; }
-        static readonly FrameScheduler scheduler = new FrameScheduler();
+        static readonly LoopContext context = new LoopContext();
+        static Thread mainThread;
 
         public static void RegisterScene(string sceneName, Action build) => builders[sceneName] = build;
         public static IEnumerable<GameObject> Roots => roots.ToList();
@@ -192,21 +196,30 @@ namespace UnityEngine
         /// <summary>Clears every object, routine and clock, as a fresh start of the player.</summary>
         public static void Reset()
         {
+            mainThread = Thread.CurrentThread;
             foreach (var go in roots.ToList().SelectMany(Subtree)) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            roots.Clear(); routines.Clear(); invokes.Clear(); posted.Clear(); builders.Clear();
+            roots.Clear(); routines.Clear(); invokes.Clear(); builders.Clear();
+            lock (posted) posted.Clear();
             pendingScene = null; activeScene = null; quit = false; fixedAccumulator = 0;
             Time.time = Time.levelStart = 0; Input.pressed.Clear();
             PlayerPrefs.Reload();
             PhotonServer.Reset();
         }
 
-        /// <summary>Runs an action on the frame loop, so tasks started inside it continue there.</summary>
+        /// <summary>Runs an action on the frame loop, the main thread, with the loop's SynchronizationContext.</summary>
         public static void OnLoop(Action action)
         {
-            var task = new Task(action);
-            task.RunSynchronously(scheduler);
-            var e = task.Exception?.InnerException;
-            if (e != null) Debug.LogException(e is TargetInvocationException t ? t.InnerException : e);
+            mainThread = Thread.CurrentThread;
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { action(); }
+            catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
+        }
+
+        internal static void MainThreadOnly(string member)
+        {
+            if (mainThread != null && Thread.CurrentThread != mainThread) throw new InvalidOperationException(member + " can only be called from the main thread.");
         }
 
         public static void LoadScene(string sceneName) => OnLoop(() => SwitchScene(sceneName));
@@ -225,7 +238,7 @@ namespace UnityEngine
         }
 
         /// <summary>Posts an action to run on a later frame, after the given delay in game seconds.</summary>
-        public static void Post(Action action, float delay = 0f) => posted.Add((Time.time + delay, action));
+        public static void Post(Action action, float delay = 0f) { lock (posted) posted.Add((Time.time + delay, action)); }
 
         public static void Run(float seconds)
         {
@@ -239,8 +252,9 @@ namespace UnityEngine
         {
             Time.time += frameTime;
             Time.deltaTime = frameTime;
-            foreach (var p in posted.Where(p => p.due <= Time.time).ToList()) { posted.Remove(p); Guard(p.action); }
-            scheduler.RunQueued();
+            List<(float due, Action action)> due;
+            lock (posted) { due = posted.Where(p => p.due <= Time.time).ToList(); foreach (var p in due) posted.Remove(p); }
+            foreach (var p in due) Guard(p.action);
             var behaviours = Behaviours().ToList();
             foreach (var mb in behaviours.Where(b => !b.started && Live(b))) { mb.started = true; Message(mb, "Start"); }
             fixedAccumulator += frameTime;
@@ -429,19 +443,10 @@ namespace UnityEngine
                     yield return f;
         }
 
-        /// <summary>Runs tasks continued on the frame loop (TaskScheduler.Current inside a frame).</summary>
-        sealed class FrameScheduler : TaskScheduler
+        /// <summary>Work posted to the main thread runs on the next frame, as with Unity's UnitySynchronizationContext.</summary>
+        sealed class LoopContext : SynchronizationContext
         {
-            readonly List<Task> queue = new List<Task>();
-            protected override void QueueTask(Task task) { lock (queue) queue.Add(task); }
-            protected override bool TryExecuteTaskInline(Task task, bool previouslyQueued) => !previouslyQueued && TryExecuteTask(task);
-            protected override IEnumerable<Task> GetScheduledTasks() { lock (queue) return queue.ToList(); }
-            public void RunQueued()
-            {
-                List<Task> now;
-                lock (queue) { now = queue.ToList(); queue.Clear(); }
-                foreach (var t in now) if (TryExecuteTask(t) && t.IsFaulted) Debug.LogException(t.Exception.InnerException);
-            }
+            public override void Post(SendOrPostCallback d, object state) => Engine.Post(() => d(state));
         }
     }
 }
