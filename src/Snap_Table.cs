@@ -84,10 +84,10 @@ public class Snap_Table : MonoBehaviour
             {
                 nearestPos = distance;
                 ButtonID = i;
-                instButtons[ButtonID].texture = tableTextures[1];
-                instGlow[ButtonID].enabled = true;
             }
         }
+        instButtons[ButtonID].texture = tableTextures[1];
+        instGlow[ButtonID].enabled = true;
         
         SelectedButtonID = ButtonID;
         

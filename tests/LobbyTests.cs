@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -237,6 +238,9 @@ public class LobbyPanelTests
         play.Shows("tables: table [table selected] | boot: 10 | table [table] | boot: 50");
         play.Do("swipe Snap_Table 2");
         play.Shows("table [table] | boot: 50 | table [table selected] | boot: 100");
+        play.Do("swipe Snap_Table 1");
+        Assert.Single(Regex.Matches(play.Line("tables"), "table selected"));
+        play.Do("swipe Snap_Table -1");
         play.Do("Select_Table_Panel.JoinTableClick");
         play.Shows("messageText: You don't have enough Money to Play this table !");
         play.Do("UtilityMessagePanel.CloseClick", "swipe Snap_Table -1", "Select_Table_Panel.JoinTableClick", "wait 2");
