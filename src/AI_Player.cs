@@ -72,7 +72,7 @@ public class AI_Player : MonoBehaviour
         form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
         form.AddField("amount", totalMoney);
 
-        UnityWebRequest www = UnityWebRequest.Post("http://cardgame.example/wservice/v0.1/register_bot.php", form);
+        UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/register_bot.php", form);
 
         yield return www.SendWebRequest();
 
@@ -232,7 +232,7 @@ public class AI_Player : MonoBehaviour
         form.AddField("amount", amount.ToString());
         form.AddField("action_type", action_Type.ToString());
 
-        UnityWebRequest www = UnityWebRequest.Post("http://cardgame.example/wservice/v0.1/table_action.php", form);
+        UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
 
         yield return www.SendWebRequest();
 

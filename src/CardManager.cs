@@ -1334,7 +1334,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("amount", amount.ToString());
 		form.AddField("action_type", action_Type.ToString());
 
-		UnityWebRequest www = UnityWebRequest.Post("http://cardgame.example/wservice/v0.1/table_action.php", form);
+		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
 
 		yield return www.SendWebRequest();
 
@@ -1375,7 +1375,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("amount", amount.ToString());
 		form.AddField("action_type", action_Type.ToString());
 
-		UnityWebRequest www = UnityWebRequest.Post("http://cardgame.example/wservice/v0.1/table_action.php", form);
+		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
 
 		yield return www.SendWebRequest();
 
@@ -1421,7 +1421,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("amount", amount.ToString());
 		form.AddField("action_type", action_Type.ToString());
 
-		UnityWebRequest www = UnityWebRequest.Post("http://cardgame.example/wservice/v0.1/table_action.php", form);
+		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
 
 		yield return www.SendWebRequest();
 
@@ -1457,7 +1457,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("c_key", "YOUR_CONSUMER_KEY");
 		form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
 
-		UnityWebRequest www = UnityWebRequest.Post("http://cardgame.example/wservice/v0.1/generate_unique_code.php", form);
+		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/generate_unique_code.php", form);
 
 		yield return www.SendWebRequest();
 
@@ -1494,7 +1494,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
 		form.AddField("user_id", UserProfile.Instance.loginUserID);
 
-		UnityWebRequest www = UnityWebRequest.Post("http://cardgame.example/wservice/v0.1/get_money_by_user.php", form);
+		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/get_money_by_user.php", form);
 
 		yield return www.SendWebRequest();
 

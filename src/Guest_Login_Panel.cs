@@ -348,7 +348,7 @@ public class Guest_Login_Panel : Singleton<Guest_Login_Panel>
 
 		GameManager.instance.loadingObj.SetActive(true);
 
-		using (UnityWebRequest www = UnityWebRequest.Post("http://cardgame-api.example/wservice/v0.1/register.php", form))
+		using (UnityWebRequest www = UnityWebRequest.Post("https://cardgame-api.example/wservice/v0.1/register.php", form))
 		{
 			yield return www.SendWebRequest();
 
@@ -451,7 +451,7 @@ public class Guest_Login_Panel : Singleton<Guest_Login_Panel>
 		form.AddField("phone_number", UserProfile.Instance.userPaytmRegisterNumber);
 		GameManager.instance.loadingObj.SetActive(true);
 
-		using (UnityWebRequest www = UnityWebRequest.Post("http://cardgame-api.example/wservice/v0.1/login.php", form))
+		using (UnityWebRequest www = UnityWebRequest.Post("https://cardgame-api.example/wservice/v0.1/login.php", form))
 		{
 			yield return www.SendWebRequest();
 
@@ -519,7 +519,7 @@ public class Guest_Login_Panel : Singleton<Guest_Login_Panel>
 		form.AddField("phone_otp", paytmInputNumber.text);
 		GameManager.instance.loadingObj.SetActive(true);
 
-		using (UnityWebRequest www = UnityWebRequest.Post("http://cardgame-api.example/wservice/v0.1/verify_otp.php", form))
+		using (UnityWebRequest www = UnityWebRequest.Post("https://cardgame-api.example/wservice/v0.1/verify_otp.php", form))
 		{
 			yield return www.SendWebRequest();
 
@@ -590,7 +590,7 @@ public class Guest_Login_Panel : Singleton<Guest_Login_Panel>
 
 		GameManager.instance.loadingObj.SetActive(true);
 
-		using (UnityWebRequest www = UnityWebRequest.Post("http://cardgame-api.example/wservice/v0.1/verify_otp.php", form))
+		using (UnityWebRequest www = UnityWebRequest.Post("https://cardgame-api.example/wservice/v0.1/verify_otp.php", form))
 		{
 			yield return www.SendWebRequest();
 
@@ -641,7 +641,7 @@ public class Guest_Login_Panel : Singleton<Guest_Login_Panel>
 		form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
 		form.AddField("user_id", UserProfile.Instance.loginUserID);
 
-		using (UnityWebRequest www = UnityWebRequest.Post("http://cardgame-api.example/wservice/v0.1/dashboard.php", form))
+		using (UnityWebRequest www = UnityWebRequest.Post("https://cardgame-api.example/wservice/v0.1/dashboard.php", form))
 		{
 			yield return www.SendWebRequest();
 
