@@ -201,7 +201,7 @@ public class CardManager : MonoBehaviour
 		{
 			for (int j = 0; j < 4; j++)
 			{
-				int cardNumber = UnityEngine.Random.Range(1, cardNo.Count - 1);
+				int cardNumber = UnityEngine.Random.Range(0, cardNo.Count);
 				currentUsers[i].userCardNo.Add(cardNo[cardNumber]);
 				checkNumber_Points(cardNo[cardNumber], i);
 				cardNo.RemoveAt(cardNumber);
@@ -278,7 +278,7 @@ public class CardManager : MonoBehaviour
 		{
 			for (int j = 0; j < 4; j++)
 			{
-				int cardNumber = UnityEngine.Random.Range(1, cardNo.Count - 1);
+				int cardNumber = UnityEngine.Random.Range(0, cardNo.Count);
 				currentUsers[i].userCardNo.Add(cardNo[cardNumber]);
 				checkNumber_Points(cardNo[cardNumber], i);
 				cardNo.RemoveAt(cardNumber);
