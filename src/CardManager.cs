@@ -476,17 +476,17 @@ public class CardManager : MonoBehaviour
 					}
 				}
 
-				if (winner.Equals(currentUsers[sortPlayerPoints.Keys.ElementAt(tempIndexValue)]))
+				if (winner.Equals(tempIndexValue))
 				{
 					break;
 				}
-				else if (winner.Equals(currentUsers[sortPlayerPoints.Keys.ElementAt(indexValue)]))
+				else if (winner.Equals(indexValue))
 				{
 					continue;
 				}
 			}
 
-			if (winner.Equals(sortPlayerPoints.Keys.ElementAt(indexValue)))
+			if (winner.Equals(indexValue))
 			{
 				break;
 			}
@@ -777,6 +777,8 @@ public class CardManager : MonoBehaviour
 		object[] content2 = new object[] { finalPlayerPoints.Keys.ElementAt(0), currentUser };
 		RaiseEventOptions raiseEventOptions2 = new RaiseEventOptions() { Receivers = ReceiverGroup.All };
 		PhotonNetwork.RaiseEvent(8, content2, true, raiseEventOptions2);
+		sortPlayerPoints.Clear();
+		finalPlayerPoints.Clear();
 	}
 
 	//Arrange Users

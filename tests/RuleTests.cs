@@ -22,10 +22,10 @@ public class RuleTests
         Assert.Equal(9, Points(3, 15, 15, 15));
     }
 
-    static void NextRound(Play play, PhotonPlayer other)
+    static void NextRound(Play play, params PhotonPlayer[] others)
     {
         play.Do("wait 18");
-        Others.Ready(other);
+        foreach (var other in others) Others.Ready(other);
         play.Do("wait 6");
     }
 
@@ -97,5 +97,29 @@ public class RuleTests
         play.Do("Table_Panel.BlindClick", "wait 10.5");
         Assert.Contains("packed_TimeOUT_StatusText: TimeOut", play.Line("Sara"));
         play.Shows("winText: Host has win the game !");
+    }
+
+    [Fact]
+    public void AnEvenSideShowPacksTheCallerAndTheRoundGoesOnAndThreeTiedHandsGoToTheHighestCard()
+    {
+        using var play = new Play();
+        var others = Deal.Table(play, "Sara", "Tom");
+        Deal.Cards(0, 9, 22, 47, 13);
+        Deal.Cards(1, 1, 2, 3);
+        Deal.Cards(2, 35, 48, 8, 52);
+        PhotonServer.RaiseEventAs(others[1], 5, new object[] { 2, 3, 0 });
+        play.Do("User_Panel.4.SeeCardsPhotonClick", "ThrowCard_Panel.ThrowCard 3", "Table_Panel.ShowClick");
+        Assert.Equal(new object[] { 0, 0 }, Others.Sent(8));
+        Assert.Contains("packed_TimeOUT_StatusText: Packed", play.Line("Host"));
+        PhotonServer.RaiseEventAs(others[0], PlayerCore.showEvent, new object[] { 1, 20, 10, 0 });
+        play.Do("wait 2");
+        play.Shows("winText: Tom has win the game !");
+
+        NextRound(play, others);
+        Deal.Cards(0, 26, 25, 18);
+        Deal.Cards(1, 1, 13, 4);
+        Deal.Cards(2, 28, 29, 36);
+        Show(play);
+        play.Shows("winText: Sara has win the game !");
     }
 }
