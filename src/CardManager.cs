@@ -709,6 +709,11 @@ public class CardManager : MonoBehaviour
 			pointPlayer = currentUsers.Count - 1;
 		}
 
+		while (currentUsers[pointPlayer].status == User_Panel.statusClicked.Packed)
+		{
+			pointPlayer = (pointPlayer + currentUsers.Count - 1) % currentUsers.Count;
+		}
+
 		sortPlayerPoints.Add(pointPlayer, currentUsers[pointPlayer].CalculatePoints());
 
 		var sortDic = from pair in sortPlayerPoints orderby pair.Value descending select pair;

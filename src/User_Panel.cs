@@ -704,7 +704,7 @@ public class User_Panel : MonoBehaviour
                     {
                         if (i.Equals(0))
                         {
-                            i = CardManager.instance.currentUsers.Count - 1;
+                            i = CardManager.instance.currentUsers.Count;
                         }
                     }
                 }

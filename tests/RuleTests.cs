@@ -122,4 +122,26 @@ public class RuleTests
         Show(play);
         play.Shows("winText: Sara has win the game !");
     }
+
+    [Fact]
+    public void SideShowAsksThePlayerBeforeWhoHasNotPackedWrappingToTheLastChair()
+    {
+        using var play = new Play();
+        play.RegisterGuest("Host", Play.NewPhone());
+        play.Do("Table_Selection_Panel.PlayTableClick", "wait 1", "Select_Table_Panel.JoinTableClick", "wait 0.5");
+        PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "SeatingArrangement", "," + PhotonNetwork.player.UserId + ",,," } });
+        play.Do("wait 2");
+        var others = new[] { "Sara", "Tom", "Uma" }.Select(name => Others.Join(name)).ToArray();
+        NextRound(play, others);
+        PhotonServer.RaiseEventAs(others[0], 8, new object[] { 0, 0 });
+        PhotonServer.RaiseEventAs(others[1], 5, new object[] { 2, 3, 0 });
+        play.Do("User_Panel.4.SeeCardsPhotonClick", "ThrowCard_Panel.ThrowCard 3");
+        play.Shows("showButton (can't be clicked) | [chaalButton] | [packButton] | showImage [side show]");
+        Deal.Cards(1, 9, 22, 47);
+        Deal.Cards(3, 1, 2, 3, 4);
+        PhotonServer.RaiseEventAs(others[2], 5, new object[] { 3, 3, 0 });
+        play.Do("Table_Panel.PlusBootClick", "Table_Panel.MinusBootClick", "Table_Panel.ShowClick");
+        Assert.Equal(new object[] { 3, 1 }, Others.Sent(8));
+        Assert.Contains("packed_TimeOUT_StatusText: Packed", play.Line("Uma"));
+    }
 }
