@@ -1246,6 +1246,7 @@ public class User_Panel : MonoBehaviour
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
+            CardManager.instance.smallLoading_Panel.Close();
         }
         else
         {
@@ -1272,6 +1273,7 @@ public class User_Panel : MonoBehaviour
             else
             {
                 Debug.Log(resposeData.getString("responseMsg"));
+                CardManager.instance.smallLoading_Panel.Close();
             }
         }
     }

@@ -36,7 +36,8 @@ public sealed class Play : IDisposable
         Do("wait 0.5");
     }
 
-    void StartServer(int port)
+    /// <summary>The web service stand-in started on the port, after a test stopped it with Server.Dispose.</summary>
+    public void StartServer(int port)
     {
         Server = new GameServer(port, startingBalance, 10, Folder) { Output = line => { lock (ServerOutput) ServerOutput.Add(line); } };
         Server.Start();

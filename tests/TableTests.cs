@@ -77,7 +77,12 @@ public class TableTests
         play.Do("wait 10");
         Assert.DoesNotContain("New Round will begin", play.Screen);
 
+        play.Server.Dispose();
         play.Do("NowWatching_Panel.CloseClick", "User_Panel.4.SeatCheckMoneyClick", "wait 1");
+        Assert.DoesNotContain("Checking your current balance", play.Screen);
+        play.Shows("Tara: [seatHereObj]");
+        play.StartServer(play.Server.Port);
+        play.Do("User_Panel.4.SeatCheckMoneyClick", "wait 1");
         Assert.Contains("userNameTxt: Tara", play.Line("Tara"));
         play.Shows("winText: New Round will begin in");
         Assert.Equal(0, PhotonNetwork.player.CustomProperties["TimeOut"]);
