@@ -72,13 +72,14 @@ public class AI_Player : MonoBehaviour
         form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
         form.AddField("amount", totalMoney);
 
-        UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/register_bot.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/register_bot.php", form);
 
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
+            noPlayersInRoom = true;
         }
         else
         {
@@ -100,6 +101,7 @@ public class AI_Player : MonoBehaviour
             else
             {
                 Debug.Log(typeResponse);
+                noPlayersInRoom = true;
             }
         }
     }
@@ -232,7 +234,7 @@ public class AI_Player : MonoBehaviour
         form.AddField("amount", amount.ToString());
         form.AddField("action_type", action_Type.ToString());
 
-        UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
 
         yield return www.SendWebRequest();
 

@@ -1341,7 +1341,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("amount", amount.ToString());
 		form.AddField("action_type", action_Type.ToString());
 
-		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
 
 		yield return www.SendWebRequest();
 
@@ -1382,7 +1382,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("amount", amount.ToString());
 		form.AddField("action_type", action_Type.ToString());
 
-		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
 
 		yield return www.SendWebRequest();
 
@@ -1428,7 +1428,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("amount", amount.ToString());
 		form.AddField("action_type", action_Type.ToString());
 
-		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/table_action.php", form);
 
 		yield return www.SendWebRequest();
 
@@ -1464,7 +1464,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("c_key", "YOUR_CONSUMER_KEY");
 		form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
 
-		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/generate_unique_code.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/generate_unique_code.php", form);
 
 		yield return www.SendWebRequest();
 
@@ -1501,7 +1501,7 @@ public class CardManager : MonoBehaviour
 		form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
 		form.AddField("user_id", UserProfile.Instance.loginUserID);
 
-		UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/get_money_by_user.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/get_money_by_user.php", form);
 
 		yield return www.SendWebRequest();
 

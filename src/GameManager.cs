@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
         form.AddField("c_key", "YOUR_CONSUMER_KEY");
         form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
         form.AddField("user_id",UserProfile.Instance.loginUserID);
-        var www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/get_money_by_user.php", form);
+        using var www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/get_money_by_user.php", form);
         yield return www.SendWebRequest ();
         if(www.isNetworkError || www.isHttpError)
         {

@@ -460,6 +460,7 @@ public class Guest_Login_Panel : Singleton<Guest_Login_Panel>
 			if (www.isNetworkError || www.isHttpError)
 			{
 				Debug.Log(www.error);
+				errorPaytmMobileNoText.text = www.error;
 			}
 			else
 			{

@@ -122,7 +122,7 @@ public class PrivateTable_Panel : MonoBehaviour
         form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
         form.AddField("user_id", UserProfile.Instance.loginUserID);
         form.AddField("amount", bootAmountTable);
-        UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/create_private_table.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/create_private_table.php", form);
         yield return www.SendWebRequest();
         if (www.isNetworkError || www.isHttpError)
         {
@@ -162,7 +162,7 @@ public class PrivateTable_Panel : MonoBehaviour
         form.AddField("c_key", "YOUR_CONSUMER_KEY");
         form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
         form.AddField("user_id", UserProfile.Instance.loginUserID);
-        UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/dashboard.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("https://cardgame.example/wservice/v0.1/dashboard.php", form);
         yield return www.SendWebRequest();
         if (www.isNetworkError || www.isHttpError)
         {

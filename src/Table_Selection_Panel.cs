@@ -140,7 +140,8 @@ public class Table_Selection_Panel : Singleton<Table_Selection_Panel>
 		} 
 		else 
 		{
-			GameManager.instance.privateTable_Panel.totalMoneyText.text = "₹ " + UserProfile.Instance.totalMoney.ToString ("#,#");
+			GameManager.instance.ShowMoney (GameManager.instance.privateTable_Panel.totalMoneyText);
+			GameManager.instance.privateTable_Panel.OnValueChanged ();
 			MyExtension.Open (GameManager.instance.privateTable_Panel);
 		}
 	}
@@ -199,12 +200,13 @@ public class Table_Selection_Panel : Singleton<Table_Selection_Panel>
 		form.AddField ("phone_number", enternedNumber);
 		form.AddField ("fb_id", PhotonNetwork.player.UserId);
 		GameManager.instance.loadingObj.SetActive (true);
-		UnityWebRequest www = UnityWebRequest.Post ("https://game-server.example/wservice/v0.1/register.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post ("https://game-server.example/wservice/v0.1/register.php", form);
 		yield return www.SendWebRequest ();
 		GameManager.instance.loadingObj.SetActive (false);
 		if (www.isNetworkError || www.isHttpError) 
 		{
 			print (www.error);
+			errorPaytmMobileNoText.text = www.error;
 		} 
 		else 
 		{
@@ -256,7 +258,7 @@ public class Table_Selection_Panel : Singleton<Table_Selection_Panel>
 		form.AddField ("phone_number", enternedNumber);
 		form.AddField ("phone_otp", paytmInputNumber.text);
 		GameManager.instance.loadingObj.SetActive (true);
-		UnityWebRequest www = UnityWebRequest.Post ("https://game-server.example/wservice/v0.1/verify_otp.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post ("https://game-server.example/wservice/v0.1/verify_otp.php", form);
 		yield return www.SendWebRequest ();
 		GameManager.instance.loadingObj.SetActive (false);
 		if (www.isNetworkError || www.isHttpError) 
@@ -291,7 +293,7 @@ public class Table_Selection_Panel : Singleton<Table_Selection_Panel>
 		form.AddField ("c_key", "YOUR_CONSUMER_KEY");
 		form.AddField ("c_secret", "YOUR_CONSUMER_SECRET");
 		form.AddField ("fb_id", PhotonNetwork.player.UserId);
-		UnityWebRequest www = UnityWebRequest.Post ("https://game-server.example/wservice/v0.1/login_with_fb.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post ("https://game-server.example/wservice/v0.1/login_with_fb.php", form);
 		yield return www.SendWebRequest ();
 		if (www.isNetworkError || www.isHttpError) 
 		{
@@ -396,7 +398,7 @@ public class Table_Selection_Panel : Singleton<Table_Selection_Panel>
 		form.AddField ("c_key", "YOUR_CONSUMER_KEY");
 		form.AddField ("c_secret", "YOUR_CONSUMER_SECRET");
 		form.AddField ("user_id", UserProfile.Instance.loginUserID);
-		UnityWebRequest www = UnityWebRequest.Post ("https://game-server.example/wservice/v0.1/dashboard.php", form);
+		using UnityWebRequest www = UnityWebRequest.Post ("https://game-server.example/wservice/v0.1/dashboard.php", form);
 		yield return www.SendWebRequest ();
 		if (www.isNetworkError || www.isHttpError) 
 		{

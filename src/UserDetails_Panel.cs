@@ -53,7 +53,7 @@ public class UserDetails_Panel : MonoBehaviour
         }
 
         userNameText.text = user_Panel.userName;
-        totalMoneyText.text = "₹ " + (user_Panel.totalMoney).ToString("#,#");
+        totalMoneyText.text = "₹ " + (user_Panel.totalMoney).ToString("#,0");
         profilePic.texture = user_Panel.profilePic.texture;
         handsWonText.text = "Hands Won : " + user_Panel.handsWon + "/" + user_Panel.handsPlay;
     }

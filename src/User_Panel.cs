@@ -145,7 +145,7 @@ public class User_Panel : MonoBehaviour
 
     IEnumerator ProfilePic()
     {
-        UnityWebRequest www = UnityWebRequestTexture.GetTexture(profileURL);
+        using UnityWebRequest www = UnityWebRequestTexture.GetTexture(profileURL);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -218,7 +218,7 @@ public class User_Panel : MonoBehaviour
         form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
         form.AddField("user_id", userLoginId);
 
-        UnityWebRequest www = UnityWebRequest.Post("https://game-api.example/wservice/v0.1/get_money_by_user.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("https://game-api.example/wservice/v0.1/get_money_by_user.php", form);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -1240,7 +1240,7 @@ public class User_Panel : MonoBehaviour
         form.AddField("c_secret", "YOUR_CONSUMER_SECRET");
         form.AddField("user_id", UserProfile.Instance.loginUserID);
 
-        UnityWebRequest www = UnityWebRequest.Post("https://game-api.example/wservice/v0.1/get_money_by_user.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("https://game-api.example/wservice/v0.1/get_money_by_user.php", form);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
