@@ -154,7 +154,7 @@ public class CardManager : MonoBehaviour
 
 		for (int cardNumber = 1; cardNumber <= cardTextures.Length - 1; cardNumber++)
 		{
-			int temp = UnityEngine.Random.Range(1, randomCards.Count - 1);
+			int temp = UnityEngine.Random.Range(0, randomCards.Count);
 
 			if (randomCards.Count.Equals(1))
 			{
