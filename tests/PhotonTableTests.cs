@@ -19,13 +19,14 @@ public class PhotonTableTests
 
         play.Do("wait 11");
         Assert.Equal(PhotonNetwork.player.UserId, PhotonServer.SentToOthers.Where(e => e.code == 7).Select(e => ((object[])e.content)[0]).Single());
-        UnityEngine.Engine.OnLoop(() => CardManager.instance.cardNo = new List<int> { 2, 3, 4, 5, 6, 7, 8, 9 });
+        var deck = new List<int> { 2, 3, 4, 5, 6, 7, 8, 9 };
+        UnityEngine.Engine.OnLoop(() => CardManager.instance.cardNo = new List<int>(deck));
         Others.Ready(sara);
         play.Do("wait 6");
         var dealt = Others.Sent(0);
         Assert.Equal(2, dealt.Length);
         Assert.All(dealt, cards => Assert.Equal(4, ((int[])cards).Length));
-        Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8, 9 }, dealt.SelectMany(cards => (int[])cards).OrderBy(card => card));
+        Assert.Equal(deck, dealt.SelectMany(cards => (int[])cards).OrderBy(card => card));
         Assert.Equal(0, Others.Sent(9)[0]);
         play.Shows("[chaalButton]");
         Assert.DoesNotContain("bot avatar", play.Screen);
