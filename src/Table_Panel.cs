@@ -186,7 +186,7 @@ public class Table_Panel : MonoBehaviour
                 for (int i = 0; i < CardManager.instance.currentUsers.Count; i++)
                 {
                     CardManager.instance.currentUsers[i].dObj.GetComponent<Animation>().Stop();
-                    CardManager.instance.currentUsers[i].dObj.transform.localScale = new Vector3(1f, 1f, 1f);
+                    CardManager.instance.currentUsers[i].dObj.transform.localScale = Vector3.one;
                 }
                 for (int i = 0; i < CardManager.instance.currentUsers.Count; i++)
                 {
@@ -273,7 +273,7 @@ public class Table_Panel : MonoBehaviour
                 for (int i = 0; i < CardManager.instance.currentUsers.Count; i++)
                 {
                     CardManager.instance.currentUsers[i].dObj.GetComponent<Animation>().Stop();
-                    CardManager.instance.currentUsers[i].dObj.transform.localScale = new Vector3(1f, 1f, 1f);
+                    CardManager.instance.currentUsers[i].dObj.transform.localScale = Vector3.one;
                 }
                 for (int i = 0; i < CardManager.instance.currentUsers.Count; i++)
                 {

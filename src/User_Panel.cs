@@ -570,7 +570,7 @@ public class User_Panel : MonoBehaviour
             userStatusText.text = "BLIND";
         }
         statusAnim.Play();
-        if (totalBlindPlayed >= 4)
+        if (totalBlindPlayed >= Table_Panel.no_of_Blinds)
         {
             bootAmount = CardManager.instance.table_Panel.bootAmount;
             bootAmount = bootAmount + bootAmount;
@@ -797,7 +797,7 @@ public class User_Panel : MonoBehaviour
         CardManager.instance.table_Panel.isPlusClicked = false;
         CardManager.instance.table_Panel.plusButton.interactable = true;
         CardManager.instance.table_Panel.minusButton.interactable = false;
-        if (totalBlindPlayed >= 4)
+        if (totalBlindPlayed >= Table_Panel.no_of_Blinds)
         {
             isSeenCards = true;
             if (seenCardsObj)
@@ -834,7 +834,7 @@ public class User_Panel : MonoBehaviour
             CardManager.instance.table_Panel.blindImage.texture = CardManager.instance.table_Panel.blindTextures[0];
         }
         CardManager.instance.table_Panel.bootMoneyText.text = bootAmount.ToString("#,#");
-        if (CardManager.instance.table_Panel.currentBetPlus >= 6)
+        if (CardManager.instance.table_Panel.currentBetPlus >= Table_Panel.maxBetPlus)
         {
             CardManager.instance.table_Panel.plusButton.interactable = false;
         }
