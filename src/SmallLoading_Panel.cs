@@ -8,7 +8,7 @@ public class SmallLoading_Panel : Singleton<SmallLoading_Panel>
 
 	void Update()
 	{
-		loadingText.text = loadingString.ToString () + GetConnectingDots ();
+		loadingText.text = loadingString + GetConnectingDots ();
 	}
 
 	string GetConnectingDots()

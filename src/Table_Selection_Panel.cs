@@ -164,8 +164,7 @@ public class Table_Selection_Panel : Singleton<Table_Selection_Panel>
 	public void RegisterGoogle()
 	{
 		SoundManager.instance.buttonSound.Play ();
-		string nDigits = paytmInputNumber.text;
-		bool isNumeric = nDigits.All (char.IsDigit);
+		bool isNumeric = paytmInputNumber.text.All (char.IsDigit);
 		if (paytmInputNumber.text.Equals (string.Empty)) 
 		{
 			errorPaytmMobileNoText.text = "PLEASE ENTER YOUR NUMBER !";

@@ -154,7 +154,7 @@ public class User_Panel : MonoBehaviour
         }
         else
         {
-            profilePic.texture = ((DownloadHandlerTexture)www.downloadHandler).texture as Texture;
+            profilePic.texture = ((DownloadHandlerTexture)www.downloadHandler).texture;
         }
         StopCoroutine("ProfilePic");
     }
@@ -1375,7 +1375,7 @@ public class User_Panel : MonoBehaviour
 
     public void StandUp()
     {
-        int index = Array.IndexOf(CardManager.instance.currentUsers.ToArray(), this);
+        int index = CardManager.instance.currentUsers.IndexOf(this);
         if (CardManager.instance.currentUsers.Contains(this))
         {
             CardManager.instance.currentUsers.Remove(this);

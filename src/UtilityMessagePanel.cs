@@ -10,8 +10,8 @@ public class UtilityMessagePanel : MonoBehaviour
 
     public void OpenAlert(string title, string alertMessage)
     {
-        titleText.text = title.ToString();
-        messageText.text = alertMessage.ToString();
+        titleText.text = title;
+        messageText.text = alertMessage;
         this.Open();
     }
 
