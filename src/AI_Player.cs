@@ -63,8 +63,8 @@ public class AI_Player : MonoBehaviour
 
     IEnumerator RegisterBot()
     {
-        int tempMoney = CardManager.instance.table_Panel.potLimit / 2;
-        totalMoney = Random.Range(tempMoney, CardManager.instance.table_Panel.potLimit);
+        int minMoney = CardManager.instance.table_Panel.potLimit / 2;
+        totalMoney = Random.Range(minMoney, CardManager.instance.table_Panel.potLimit);
 
         WWWForm form = new WWWForm();
 
@@ -86,7 +86,7 @@ public class AI_Player : MonoBehaviour
             JSON_Object jSON_Object = new JSON_Object(www.downloadHandler.text);
             JSON_Object response = new JSON_Object(jSON_Object.getString("response"));
             string type = response.getString("type");
-            string typeResponse = response.getString("responseMsg");
+            string responseMsg = response.getString("responseMsg");
 
             if (type.Equals("True"))
             {
@@ -96,11 +96,11 @@ public class AI_Player : MonoBehaviour
                 userName = aiPlayerName[random_Id];
                 profilePic = profilePics[random_Id];
                 CreateAIPlayer();
-                Debug.Log(typeResponse);
+                Debug.Log(responseMsg);
             }
             else
             {
-                Debug.Log(typeResponse);
+                Debug.Log(responseMsg);
                 noPlayersInRoom = true;
             }
         }
@@ -247,15 +247,15 @@ public class AI_Player : MonoBehaviour
             JSON_Object jSON_Object = new JSON_Object(www.downloadHandler.text);
             JSON_Object response = new JSON_Object(jSON_Object.getString("response"));
             string type = response.getString("type");
-            string typeResponse = response.getString("responseMsg");
+            string responseMsg = response.getString("responseMsg");
 
             if (type.Equals("True"))
             {
-                Debug.Log(typeResponse);
+                Debug.Log(responseMsg);
             }
             else
             {
-                Debug.Log(typeResponse);
+                Debug.Log(responseMsg);
             }
         }
     }

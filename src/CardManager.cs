@@ -95,11 +95,11 @@ public class CardManager : MonoBehaviour
 	float CalculateMaxBetValue(float boot_Amount)
 	{
 		float maxBet = boot_Amount;
-		int temp = 0;
-		while (temp < 7)
+		int doublings = 0;
+		while (doublings < 7)
 		{
 			maxBet = maxBet + maxBet;
-			temp++;
+			doublings++;
 		}
 
 		return maxBet;
@@ -372,31 +372,31 @@ public class CardManager : MonoBehaviour
 	}
 
 	// Calculate User Card Points
-	public void checkNumber_Points(int cardNumber, int temp)
+	public void checkNumber_Points(int cardNumber, int playerIndex)
 	{
 		if (cardNumber >= 1 && cardNumber <= 13)
 		{
-			currentUsers[temp].userPoints.Add(cardNumber);
+			currentUsers[playerIndex].userPoints.Add(cardNumber);
 		}
 		else if (cardNumber >= 14 && cardNumber <= 26)
 		{
 			cardNumber = cardNumber - 13;
-			currentUsers[temp].userPoints.Add(cardNumber);
+			currentUsers[playerIndex].userPoints.Add(cardNumber);
 		}
 		else if (cardNumber >= 27 && cardNumber <= 39)
 		{
 			cardNumber = cardNumber - 26;
-			currentUsers[temp].userPoints.Add(cardNumber);
+			currentUsers[playerIndex].userPoints.Add(cardNumber);
 		}
 		else if (cardNumber >= 40 && cardNumber <= 52)
 		{
 			cardNumber = cardNumber - 39;
-			currentUsers[temp].userPoints.Add(cardNumber);
+			currentUsers[playerIndex].userPoints.Add(cardNumber);
 		}
 		else if (cardNumber >= 53 && cardNumber <= 55)
 		{
 			cardNumber = 15;
-			currentUsers[temp].userPoints.Add(cardNumber);
+			currentUsers[playerIndex].userPoints.Add(cardNumber);
 		}
 	}
 
@@ -636,30 +636,30 @@ public class CardManager : MonoBehaviour
 
 	public void PlusBootAmount()
 	{
-		for (int temp = 0; temp < currentUsers.Count; temp++)
+		for (int i = 0; i < currentUsers.Count; i++)
 		{
-			if (currentUsers[temp].isSeenCards)
+			if (currentUsers[i].isSeenCards)
 			{
-				currentUsers[temp].bootAmount += table_Panel.bootAmount * 2;
+				currentUsers[i].bootAmount += table_Panel.bootAmount * 2;
 			}
 			else
 			{
-				currentUsers[temp].bootAmount += table_Panel.bootAmount;
+				currentUsers[i].bootAmount += table_Panel.bootAmount;
 			}
 		}
 	}
 
 	public void MinusBootAmount()
 	{
-		for (int temp = 0; temp < currentUsers.Count; temp++)
+		for (int i = 0; i < currentUsers.Count; i++)
 		{
-			if (currentUsers[temp].isSeenCards)
+			if (currentUsers[i].isSeenCards)
 			{
-				currentUsers[temp].bootAmount -= table_Panel.bootAmount * 2;
+				currentUsers[i].bootAmount -= table_Panel.bootAmount * 2;
 			}
 			else
 			{
-				currentUsers[temp].bootAmount -= table_Panel.bootAmount;
+				currentUsers[i].bootAmount -= table_Panel.bootAmount;
 			}
 		}
 	}
@@ -1156,34 +1156,34 @@ public class CardManager : MonoBehaviour
 		}
 
 		int high = 0;
-		int[] tempMoney;
+		int[] winLostMoney;
 
 		if (aI_Player.aiPlayerMode)
 		{
-			tempMoney = new int[roomUsers.Count];
+			winLostMoney = new int[roomUsers.Count];
 
 			for (int i = 0; i < roomUsers.Count; i++)
 			{
-				tempMoney[i] = roomUsers[i].updatedRoundTotalMoney - roomUsers[i].initialTotalMoney;
+				winLostMoney[i] = roomUsers[i].updatedRoundTotalMoney - roomUsers[i].initialTotalMoney;
 			}
-			high = MaxValue(tempMoney);
+			high = MaxValue(winLostMoney);
 		}
 		else
 		{
-			tempMoney = new int[PhotonNetwork.playerList.Length];
+			winLostMoney = new int[PhotonNetwork.playerList.Length];
 
 			for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
 			{
 				if (PhotonNetwork.playerList[i].CustomProperties.ContainsKey("WinlostMoney"))
 				{
-					tempMoney[i] = (int)(PhotonNetwork.playerList[i].CustomProperties["WinlostMoney"]);
+					winLostMoney[i] = (int)(PhotonNetwork.playerList[i].CustomProperties["WinlostMoney"]);
 				}
 				else
 				{
-					tempMoney[i] = 0;
+					winLostMoney[i] = 0;
 				}
 			}
-			high = MaxValue(tempMoney);
+			high = MaxValue(winLostMoney);
 		}
 
 		if (high <= 0)
@@ -1198,7 +1198,7 @@ public class CardManager : MonoBehaviour
 			yield break;
 		}
 
-		int winnerCrown = Array.IndexOf(tempMoney, high);
+		int winnerCrown = Array.IndexOf(winLostMoney, high);
 
 		if (!aI_Player.aiPlayerMode)
 		{
@@ -1207,15 +1207,15 @@ public class CardManager : MonoBehaviour
 		}  
 	}
 
-	private int MaxValue(int[] temp)
+	private int MaxValue(int[] values)
 	{
-		int maxValue = temp[0];
+		int maxValue = values[0];
 
-		for (int i = 1; i < temp.Length; i++)
+		for (int i = 1; i < values.Length; i++)
 		{
-			if (temp[i] > maxValue)
+			if (values[i] > maxValue)
 			{
-				maxValue = temp[i];
+				maxValue = values[i];
 			}
 		}
 

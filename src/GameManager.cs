@@ -224,21 +224,21 @@ public class GameManager : MonoBehaviour
                 {
                     if(UserProfile.Instance.totalMoney <= PlayerPrefs.GetInt("TempMoney"))
                     {
-                        int m = PlayerPrefs.GetInt("TempMoney")-UserProfile.Instance.totalMoney;
-                        if(m.Equals(0))
+                        int lostMoney = PlayerPrefs.GetInt("TempMoney")-UserProfile.Instance.totalMoney;
+                        if(lostMoney.Equals(0))
                         {
-                            roomSummary_Panel.win_Losstext.text = "YOU HAVE LOST ₹"+m+" CHIPS IN LAST SESSION !";
+                            roomSummary_Panel.win_Losstext.text = "YOU HAVE LOST ₹"+lostMoney+" CHIPS IN LAST SESSION !";
                         }
                         else
                         {
-                            roomSummary_Panel.win_Losstext.text = "YOU HAVE LOST ₹"+m.ToString("#,#")+" CHIPS IN LAST SESSION !";
+                            roomSummary_Panel.win_Losstext.text = "YOU HAVE LOST ₹"+lostMoney.ToString("#,#")+" CHIPS IN LAST SESSION !";
                         }
                         PlayerPrefs.SetInt("TempMoney",0);
                     }                    
                     else
                     {
-                        int n = UserProfile.Instance.totalMoney-PlayerPrefs.GetInt("TempMoney");
-                        roomSummary_Panel.win_Losstext.text = "YOU HAVE WIN ₹"+n.ToString("#,#")+" CHIPS IN LAST SESSION !";
+                        int wonMoney = UserProfile.Instance.totalMoney-PlayerPrefs.GetInt("TempMoney");
+                        roomSummary_Panel.win_Losstext.text = "YOU HAVE WIN ₹"+wonMoney.ToString("#,#")+" CHIPS IN LAST SESSION !";
                         PlayerPrefs.SetInt("TempMoney",0);
                     }
                     StartCoroutine("OpenRoomSummary");

@@ -68,12 +68,12 @@ public class PrivateTable_Panel : MonoBehaviour
     /// </summary>
     private float CalculateMaxBetValue(float bootAmount)
     {
-        float potLimit = bootAmount;
+        float maxBet = bootAmount;
         for (int i = 0; i < 7; i++)
         {
-            potLimit = potLimit + potLimit;
+            maxBet = maxBet + maxBet;
         }
-        return potLimit;
+        return maxBet;
     }
 
     public void CreateTableClick()
@@ -131,18 +131,18 @@ public class PrivateTable_Panel : MonoBehaviour
         }
         else
         {
-            JSON_Object m_jsonData = new JSON_Object(www.downloadHandler.text);
+            JSON_Object jsonObject = new JSON_Object(www.downloadHandler.text);
             // The response is nested: "response" holds the type and message, and "responseData"
             // holds the payload. Each level is parsed from its string.
-            JSON_Object m_webResponse1 = new JSON_Object(m_jsonData.getString("response"));
-            string result = m_webResponse1.getString("type");
-            string message = m_webResponse1.getString("responseMsg");
+            JSON_Object response = new JSON_Object(jsonObject.getString("response"));
+            string result = response.getString("type");
+            string message = response.getString("responseMsg");
             // Only the exact string "True" counts as success. Anything else shows the server
             // message.
             if (result.Equals("True"))
             {
-                JSON_Object m_webResponse2 = new JSON_Object(m_webResponse1.getString("responseData"));
-                UserProfile.Instance.tableId = m_webResponse2.getString("table_id");
+                JSON_Object responseData = new JSON_Object(response.getString("responseData"));
+                UserProfile.Instance.tableId = responseData.getString("table_id");
                 StartCoroutine("AppCommission");
             }
             else
@@ -171,14 +171,14 @@ public class PrivateTable_Panel : MonoBehaviour
         }
         else
         {
-            JSON_Object m_jsonData = new JSON_Object(www.downloadHandler.text);
-            JSON_Object m_webResponse1 = new JSON_Object(m_jsonData.getString("response"));
-            string result = m_webResponse1.getString("type");
-            string message = m_webResponse1.getString("responseMsg");
+            JSON_Object jsonObject = new JSON_Object(www.downloadHandler.text);
+            JSON_Object response = new JSON_Object(jsonObject.getString("response"));
+            string result = response.getString("type");
+            string message = response.getString("responseMsg");
             if (result.Equals("True"))
             {
-                JSON_Object m_webResponse2 = new JSON_Object(m_webResponse1.getString("responseData"));
-                string commission = m_webResponse2.getString("app_commission");
+                JSON_Object responseData = new JSON_Object(response.getString("responseData"));
+                string commission = responseData.getString("app_commission");
                 UserProfile.Instance.appCommission = commission;
                 CreatTable();
             }

@@ -22,12 +22,12 @@ public class TableInfo_Panel : MonoBehaviour
 
     float CalculateMaxBetValue(float bootAmount)
     {
-        float betTemp = bootAmount;
+        float maxBet = bootAmount;
         for (int i = 0; i <= Table_Panel.maxBetPlus; i++)
         {
-            betTemp += betTemp;
+            maxBet += maxBet;
         }
-        return betTemp;
+        return maxBet;
     }
 
     public void CloseClick()

@@ -79,12 +79,12 @@ public class Table_Panel : MonoBehaviour
     /// </summary>
     int CalculateMaxBetValue()
     {
-        int betTemp = bootAmount;
+        int maxBet = bootAmount;
         for (int i = 0; i < maxBetPlus; i++)
         {
-            betTemp += betTemp;
+            maxBet += maxBet;
         }
-        return betTemp;
+        return maxBet;
     }
 
     public void ResetAll()

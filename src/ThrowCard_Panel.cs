@@ -22,13 +22,13 @@ public class ThrowCard_Panel : MonoBehaviour
     }
 
     /// <summary>
-    /// temp is the index of the card to remove; card numbers and points are removed at the same
+    /// cardIndex is the index of the card to remove; card numbers and points are removed at the same
     /// index so the two lists stay in step.
     /// </summary>
-    public void ThrowCard(int temp)
+    public void ThrowCard(int cardIndex)
     {
-        user_Panel.userCardNo.RemoveAt(temp);
-        user_Panel.userPoints.RemoveAt(temp);
+        user_Panel.userCardNo.RemoveAt(cardIndex);
+        user_Panel.userPoints.RemoveAt(cardIndex);
         GetComponent<Animation>().Play("Close");
         if (!CardManager.instance.aI_Player.aiPlayerMode)
         {
@@ -39,7 +39,7 @@ public class ThrowCard_Panel : MonoBehaviour
                 isShowClicked = false;
                 user_Panel.status = User_Panel.statusClicked.ShowGame;
                 byte eventCode = 5;
-                object[] content = new object[] { CardManager.instance.currentUser, temp , 1 };
+                object[] content = new object[] { CardManager.instance.currentUser, cardIndex , 1 };
                 bool reliable = true;
                 var receivers = new RaiseEventOptions { Receivers = ReceiverGroup.All };
                 PhotonNetwork.RaiseEvent(eventCode, content, reliable, receivers);
@@ -50,7 +50,7 @@ public class ThrowCard_Panel : MonoBehaviour
             else
             {
                 byte eventCode = 5;
-                object[] content = new object[] { CardManager.instance.currentUser, temp , 0 };
+                object[] content = new object[] { CardManager.instance.currentUser, cardIndex , 0 };
                 bool reliable = true;
                 var receivers = new RaiseEventOptions { Receivers = ReceiverGroup.Others };
                 PhotonNetwork.RaiseEvent(eventCode, content, reliable, receivers);

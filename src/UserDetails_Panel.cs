@@ -11,7 +11,7 @@ public class UserDetails_Panel : MonoBehaviour
     public Text totalMoneyText;
     public User_Panel user_Panel;
 
-    int tempTotalMoney;
+    int winLostMoney;
 
     public void ShowDetails()
     {
@@ -21,7 +21,7 @@ public class UserDetails_Panel : MonoBehaviour
             {
                 if (CardManager.instance.roomUsers[i].userId.Equals(user_Panel.userId))
                 {
-                    tempTotalMoney = CardManager.instance.roomUsers[i].win_lostMoney;
+                    winLostMoney = CardManager.instance.roomUsers[i].win_lostMoney;
                 }
             }
         }
@@ -31,29 +31,29 @@ public class UserDetails_Panel : MonoBehaviour
             {
                 if (PhotonNetwork.playerList[i].UserId.Equals(user_Panel.userId))
                 {
-                    tempTotalMoney = (int)PhotonNetwork.playerList[i].CustomProperties["WinlostMoney"];
+                    winLostMoney = (int)PhotonNetwork.playerList[i].CustomProperties["WinlostMoney"];
                 }
             }
         }
 
-        if (tempTotalMoney <= 0)
+        if (winLostMoney <= 0)
         {
-            if (tempTotalMoney.Equals(0))
+            if (winLostMoney.Equals(0))
             {
-                lostMoneyText.text = "LOSS : ₹ " + tempTotalMoney.ToString();
+                lostMoneyText.text = "LOSS : ₹ " + winLostMoney.ToString();
             }
             else
             {
-                lostMoneyText.text = "LOSS : ₹ " + (-tempTotalMoney).ToString("#,#");
+                lostMoneyText.text = "LOSS : ₹ " + (-winLostMoney).ToString("#,#");
             }
         }
         else
         {
-            lostMoneyText.text = "WIN : ₹ " + ((tempTotalMoney).ToString("#,#"));
+            lostMoneyText.text = "WIN : ₹ " + winLostMoney.ToString("#,#");
         }
 
         userNameText.text = user_Panel.userName;
-        totalMoneyText.text = "₹ " + (user_Panel.totalMoney).ToString("#,0");
+        totalMoneyText.text = "₹ " + user_Panel.totalMoney.ToString("#,0");
         profilePic.texture = user_Panel.profilePic.texture;
         handsWonText.text = "Hands Won : " + user_Panel.handsWon + "/" + user_Panel.handsPlay;
     }

@@ -228,10 +228,10 @@ public class User_Panel : MonoBehaviour
         else
         {
             JSON_Object getBalance = new JSON_Object(www.downloadHandler.text);
-            JSON_Object resposeData = new JSON_Object(getBalance.getString("response"));
-            string type = resposeData.getString("type");
-            JSON_Object resposeData2 = new JSON_Object(resposeData.getString("responseData"));
-            string userBalance = resposeData2.getString("user_balance");
+            JSON_Object response = new JSON_Object(getBalance.getString("response"));
+            string type = response.getString("type");
+            JSON_Object responseData = new JSON_Object(response.getString("responseData"));
+            string userBalance = responseData.getString("user_balance");
 
             if (type.Equals("True"))
             {
@@ -281,7 +281,7 @@ public class User_Panel : MonoBehaviour
             }
             else
             {
-                Debug.Log(resposeData.getString("responseMsg"));
+                Debug.Log(response.getString("responseMsg"));
             }
         }
     }
@@ -672,14 +672,14 @@ public class User_Panel : MonoBehaviour
         {
             if (CardManager.instance.CheckActiveUsers() > 2)
             {
-                int temp = CardManager.instance.currentUser;
-                temp--;
-                if (temp < 0)
+                int previousUser = CardManager.instance.currentUser;
+                previousUser--;
+                if (previousUser < 0)
                 {
-                    temp = CardManager.instance.currentUsers.Count - 1;
+                    previousUser = CardManager.instance.currentUsers.Count - 1;
                 }
                 CardManager.instance.table_Panel.showImage.texture = CardManager.instance.table_Panel.showTextures[0];
-                for (int i = temp; i >= 0; i--)
+                for (int i = previousUser; i >= 0; i--)
                 {
                     if (CardManager.instance.currentUsers[i].status != statusClicked.Packed)
                     {
@@ -1251,10 +1251,10 @@ public class User_Panel : MonoBehaviour
         else
         {
             JSON_Object getBalance = new JSON_Object(www.downloadHandler.text);
-            JSON_Object resposeData = new JSON_Object(getBalance.getString("response"));
-            string type = resposeData.getString("type");
-            JSON_Object resposeData2 = new JSON_Object(resposeData.getString("responseData"));
-            string userBalance = resposeData2.getString("user_balance");
+            JSON_Object response = new JSON_Object(getBalance.getString("response"));
+            string type = response.getString("type");
+            JSON_Object responseData = new JSON_Object(response.getString("responseData"));
+            string userBalance = responseData.getString("user_balance");
 
             if (type.Equals("True"))
             {
@@ -1272,7 +1272,7 @@ public class User_Panel : MonoBehaviour
             }
             else
             {
-                Debug.Log(resposeData.getString("responseMsg"));
+                Debug.Log(response.getString("responseMsg"));
                 CardManager.instance.smallLoading_Panel.Close();
             }
         }
