@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class RoomSummary_Panel : Singleton<Exit_Panel>
+public class RoomSummary_Panel : Singleton<RoomSummary_Panel>
 {
     public Text win_Losstext;
     public void CloseClick()
