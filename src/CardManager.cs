@@ -154,7 +154,7 @@ public class CardManager : MonoBehaviour
 
 		for (int cardNumber = 1; cardNumber <= cardTextures.Length - 1; cardNumber++)
 		{
-			int temp = UnityEngine.Random.Range(0, randomCards.Count);
+			int randomIndex = UnityEngine.Random.Range(0, randomCards.Count);
 
 			if (randomCards.Count.Equals(1))
 			{
@@ -163,8 +163,8 @@ public class CardManager : MonoBehaviour
 			}
 			else
 			{
-				cardNo.Add(randomCards[temp]);
-				randomCards.RemoveAt(temp);
+				cardNo.Add(randomCards[randomIndex]);
+				randomCards.RemoveAt(randomIndex);
 			}
 		}
 	}
@@ -201,10 +201,10 @@ public class CardManager : MonoBehaviour
 		{
 			for (int j = 0; j < 4; j++)
 			{
-				int cardNumber = UnityEngine.Random.Range(0, cardNo.Count);
-				currentUsers[i].userCardNo.Add(cardNo[cardNumber]);
-				checkNumber_Points(cardNo[cardNumber], i);
-				cardNo.RemoveAt(cardNumber);
+				int cardIndex = UnityEngine.Random.Range(0, cardNo.Count);
+				currentUsers[i].userCardNo.Add(cardNo[cardIndex]);
+				checkNumber_Points(cardNo[cardIndex], i);
+				cardNo.RemoveAt(cardIndex);
 			}
 		}
 
@@ -278,10 +278,10 @@ public class CardManager : MonoBehaviour
 		{
 			for (int j = 0; j < 4; j++)
 			{
-				int cardNumber = UnityEngine.Random.Range(0, cardNo.Count);
-				currentUsers[i].userCardNo.Add(cardNo[cardNumber]);
-				checkNumber_Points(cardNo[cardNumber], i);
-				cardNo.RemoveAt(cardNumber);
+				int cardIndex = UnityEngine.Random.Range(0, cardNo.Count);
+				currentUsers[i].userCardNo.Add(cardNo[cardIndex]);
+				checkNumber_Points(cardNo[cardIndex], i);
+				cardNo.RemoveAt(cardIndex);
 			}
 		}
 
